@@ -1,0 +1,15 @@
+using System.Diagnostics.CodeAnalysis;
+using IxdaLix.Models;
+using IxdaLix.Pages.Base;
+using IxdaLix.Resources;
+using IxdaLix.ViewModels;
+using CommunityToolkit.Maui.Extensions;
+using Microsoft.Maui.Handlers;
+using Plugin.Firebase.Analytics;
+
+namespace IxdaLix.Pages;
+
+#pragma warning disable MVVMTK0045
+public partial class FlightPage : BaseContentPage
+{
+}

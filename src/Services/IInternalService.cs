@@ -1,0 +1,12 @@
+using IxdaLix.Services.Models;
+
+namespace IxdaLix.Services
+{
+	public interface IInternalService
+	{
+		/// <summary>
+		/// Fetches the webcam image for one airport.
+		/// </summary>
+		Task<WebcamImage> Webcam(string iata);
+	}
+}

@@ -1,0 +1,7 @@
+namespace IxdaLix.Services
+{
+	public interface IWebViewUtils
+	{
+		void ClearCache();
+	}
+}
