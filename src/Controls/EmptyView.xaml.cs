@@ -1,4 +1,3 @@
-using IxdaLix.ContentTypeConverters;
 using IxdaLix.Constants;
 
 namespace IxdaLix.Controls;

@@ -1,5 +1,5 @@
 using System;
-using IxdaLix.Core;
+
 using IxdaLix.Enums;
 using IxdaLix.Resources.Strings;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using System;
-using IxdaLix.Services.Converters;
 using Newtonsoft.Json;
 
 namespace IxdaLix.Services.Models
