@@ -19,7 +19,7 @@ namespace IxdaLix.Helpers
 
                 // Makes a real request, so a captive portal or a blocked host counts as no
                 // connection.
-                var httpClient = new HttpClient();
+                var httpClient = new HttpClient(ApiHost.Handler());
                 var result = await httpClient.GetAsync("https://www.google.com");
                 return (result.IsSuccessStatusCode);
             }

@@ -53,7 +53,7 @@ public class LoginService : ILoginService
 
         if (account != null && account.AccessToken.IsPresent())
         {
-            using (var client = new HttpClient())
+            using (var client = new HttpClient(ApiHost.Handler()))
             {
                 var url = new Uri(UserInfoUrl).ToString();
 
@@ -89,7 +89,7 @@ public class LoginService : ILoginService
 
         if (account != null)
         {
-            using (var client = new HttpClient())
+            using (var client = new HttpClient(ApiHost.Handler()))
             {
                 var response = await client.RequestAuthorizationCodeTokenAsync(new AuthorizationCodeTokenRequest
                 {
@@ -159,7 +159,7 @@ public class LoginService : ILoginService
                     return;
                 }
 
-                using (var client = new HttpClient())
+                using (var client = new HttpClient(ApiHost.Handler()))
                 {
                     var response = await client.RequestRefreshTokenAsync(new RefreshTokenRequest
                     {
