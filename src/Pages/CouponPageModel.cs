@@ -7,7 +7,6 @@ using IxdaLix.Presenters;
 using IxdaLix.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Prism.Events;
 using Prism.Navigation;
 
 namespace IxdaLix.Pages

@@ -3,9 +3,7 @@ using IxdaLix.Models;
 using IxdaLix.Pages.Base;
 using IxdaLix.Resources;
 using IxdaLix.ViewModels;
-using CommunityToolkit.Maui.Extensions;
 using Microsoft.Maui.Handlers;
-using Plugin.Firebase.Analytics;
 
 namespace IxdaLix.Pages;
 

@@ -2,7 +2,6 @@ using IxdaLix.Controls;
 using IxdaLix.Converters;
 using IxdaLix.Extensions;
 using IxdaLix.Pages.Base;
-using CommunityToolkit.Maui.Converters;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using IxdaLix.ViewModels.ParkingBooking;

@@ -1,6 +1,5 @@
 using IxdaLix.Resources.Strings;
 using IxdaLix.Services.Models;
-using CommunityToolkit.Maui.Converters;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System;
 using System.Text;
