@@ -1,14 +1,10 @@
 using OptimizelySDK;
 using OptimizelySDK.Entity;
 using IxdaLix.AppAnalytics;
-using IxdaLix.AppAnalytics.Providers;
 using IxdaLix.Constants;
 using IxdaLix.Extensions;
 using IxdaLix.Helpers;
-using IxdaLix.Logging;
-using IxdaLix.Managers;
 using IxdaLix.Services.Models;
-using IxdaLix.Services.Models.CheckoutModels.ResponseModels;
 
 namespace IxdaLix.Services;
 
@@ -45,8 +41,8 @@ public class OptimizelyService : IOptimizelyService
     public bool IsWelnovelFeatureOn()
     {
         // Only the variation key is checked, not whether the decision is enabled; the match
-        // ignores case.
-        var welnovelFeatureOn = _user.Decide(FeatureConstants.WelnovelFeature).VariationKey.Equals("On", StringComparison.InvariantCultureIgnoreCase);
+        // ignores case. Without a datafile the decision has no variation key: off.
+        var welnovelFeatureOn = _user.Decide(FeatureConstants.WelnovelFeature).VariationKey?.Equals("On", StringComparison.InvariantCultureIgnoreCase) == true;
         return welnovelFeatureOn;
     }
 

@@ -1,4 +1,7 @@
-using IxdaLix.Controls;using IxdaLix.Handlers;using Microsoft.Maui.Hosting;
+using IxdaLix.Controls;using Microsoft.Maui.Hosting;
+#if ANDROID
+using IxdaLix.Handlers;
+#endif
 
 namespace IxdaLix.Extensions.MauiExtensions
 {
@@ -11,8 +14,11 @@ namespace IxdaLix.Extensions.MauiExtensions
         {
             builder.ConfigureMauiHandlers(handlers => {
                 // Without this mapping the control would not use its custom handler for rendering.
+                // The handlers are Android's; elsewhere the controls keep MAUI's own.
+#if ANDROID
                 handlers.AddHandler(typeof(AlrevelDatePicker), typeof(AlrevelDatePickerHandler));
                 handlers.AddHandler(typeof(AlrevelDateTimePicker), typeof(AlrevelDateTimePickerHandler));
+#endif
             });
 
             return builder;
