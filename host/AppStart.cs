@@ -27,7 +27,7 @@ public sealed class AppStart : IDisposable
         var start = new AppStart();
         if (api == null)
         {
-            start.Server = StubServer.StartAsync(dataFile: dataFile).GetAwaiter().GetResult();
+            start.Server = Task.Run(() => StubServer.StartAsync(dataFile: dataFile)).GetAwaiter().GetResult();
             api = start.Server.BaseAddress;
         }
         Environment.SetEnvironmentVariable("IXDALIX_API_HOST", api);
@@ -44,9 +44,18 @@ public sealed class AppStart : IDisposable
         return start;
     }
 
+    /// <summary>
+    /// Ends the app and the server stand-in; the phone's queue is not run any more, so nothing here
+    /// may wait for it.
+    /// </summary>
     public void Dispose()
     {
-        App?.Dispose();
-        Server?.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        SynchronizationContext.SetSynchronizationContext(null);
+        Task.Run(async () =>
+        {
+            App?.Dispose();
+            if (Server != null)
+                await Server.DisposeAsync();
+        }).GetAwaiter().GetResult();
     }
 }

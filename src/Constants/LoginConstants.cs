@@ -38,6 +38,9 @@ namespace IxdaLix.Constants
         public const string UserInfoUrl = $"{BaseUrl}{Userinfo}";
         public const string LogoutUrlTemplate = $"{BaseUrl}{Logout}?id_token_hint={{0}}&post_logout_redirect_uri={{1}}";
         public const string RedirectUrl = "https://localhost/avinorauth-client-flightapp";
+        public const string RedirectUri = RedirectUrl;
+        public const string State = IdentityModel.OidcConstants.AuthorizeResponse.State;
+        public const string AccountProvider = ServiceId;
         public const string LogoutRedirectUrl = "https://localhost/avinorauth-client-flightapp/logout";
         public const string DeleteProfileUrl = $"{BaseUrl}{Authorize}{DeleteProfile}";
         public const string ChangeEmailUrl = $"{BaseUrl}{Authorize}{ChangeEmail}";

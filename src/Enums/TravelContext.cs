@@ -7,6 +7,11 @@ namespace IxdaLix.Enums
 	{
 		travel,
 		pickup,
-		dropoff
+		dropoff,
+		// The app's own values, after the server's three: never sent as an intention.
+		travelinternational,
+		Departure,
+		DepartureFlight,
+		ArrivalFlight
 	}
 }

@@ -1,10 +1,8 @@
 using System;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
-using Alrevel.IConnect.Core;
 using IxdaLix.Constants;
 using IxdaLix.Pages.Base;
-using IxdaLix.Presenters;
 using IxdaLix.Services;
 using IxdaLix.Services.Models;
 using CommunityToolkit.Mvvm.ComponentModel;

@@ -1,9 +1,6 @@
-using Alrevel.IConnect.ApiClients.ExploreApi.Model;
-using Alrevel.IConnect.Core;
 using IxdaLix.Constants;
 using IxdaLix.Models;
 using IxdaLix.Pages.Base;
-using IxdaLix.Presenters;
 using IxdaLix.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

@@ -7,7 +7,7 @@ using System.Windows.Input;
 using IxdaLix.AppAnalytics;
 using IxdaLix.Constants;
 using IxdaLix.Helpers;
-using IxdaLix.Resources;
+using Strings = IxdaLix.Resources.Strings;
 using Prism.Navigation;
 using Prism.Services;
 
@@ -72,6 +72,8 @@ public class ExtrasParkingPageModel : ParkingBasePageModel
 
         SetUpExtraList(parking);
         TrackBookParkingEvent(AppCenterEventCategory.ExtrasParkingEvent);
+        // The page's properties are plain ones: tell the bindings that they all changed.
+        OnPropertyChanged(string.Empty);
     }
 
     internal class ExtrasParkingPageDTO
@@ -145,6 +147,7 @@ public class ExtrasParkingPageModel : ParkingBasePageModel
         {
             extra.CanBeSelected = false;
         }
+        OnPropertyChanged(string.Empty);
     }
     
     void ExtraUnSelected(OfferlineViewmodel parkingExtra)
@@ -167,6 +170,7 @@ public class ExtrasParkingPageModel : ParkingBasePageModel
         {
             extra.CanBeSelected = true;
         }
+        OnPropertyChanged(string.Empty);
     }
     
     /// <summary>
@@ -189,7 +193,11 @@ public class ExtrasParkingPageModel : ParkingBasePageModel
     /// <summary>
     /// Toggles rather than sets, so it must be bound to a control that fires once per change.
     /// </summary>
-    void UserHasConsented() => HasConsented = !HasConsented;
+    void UserHasConsented()
+    {
+        HasConsented = !HasConsented;
+        OnPropertyChanged(string.Empty);
+    }
 
     async Task GotoStartParking()
     {
@@ -198,6 +206,7 @@ public class ExtrasParkingPageModel : ParkingBasePageModel
         if (selectedExtras.Any() && !HasConsented)
         {
             MissingTerms = true;
+            OnPropertyChanged(string.Empty);
             return;
         }
 

@@ -39,11 +39,11 @@ public partial class FindParkingPage : BaseContentPage
     {
         findParkingPage = this;
 
-        SetBinding(CloseCommandProperty, "NavigateBackCommand");
-        SetBinding(ErrorTextProperty, "ErrorMessage");
+        this.SetBinding(CloseCommandProperty, "NavigateBackCommand");
+        this.SetBinding(ErrorTextProperty, "ErrorMessage");
         NavigationTitle = Translate("FindParkingPage.PageTitle");
         SetBinding(ShowBackButtonProperty, new Binding("ShowCloseButton", converter: GetConverter("not")));
-        SetBinding(ShowCloseButtonProperty, "ShowCloseButton");
+        this.SetBinding(ShowCloseButtonProperty, "ShowCloseButton");
 
         var mainGrid = new Grid
         {
@@ -399,7 +399,7 @@ public partial class FindParkingPage : BaseContentPage
         parkingList.PropertyChanged += DateParamStackPropertyChanged;
         parkingList.SetBinding(ItemsView.ItemsSourceProperty, "Parkings");
         parkingList.HorizontalOptions = LayoutOptions.Center;
-        parkingList.ItemTemplate = new DataTemplate(LoadDataTemplate);
+        parkingList.ItemTemplate = new DataTemplate(new ParkingItemTemplate().LoadDataTemplate);
 
         var emptyView = new VerticalStackLayout
         {
@@ -560,7 +560,7 @@ public partial class FindParkingPage : BaseContentPage
 
     private async void FromDateTapped(object sender, TappedEventArgs e)
     {
-        Debug.WriteLine($"{this.Title} - {nameof(FromDateTapped)}");
+        ShowSelectDateGrid(fromDateGrid, selectFromDateGrid);
     }
 
     private async Task UpdatedFromDate(object sender, DateChangedEventArgs e)
@@ -585,30 +585,70 @@ public partial class FindParkingPage : BaseContentPage
 
     private async void ToDateTapped(object sender, TappedEventArgs e)
     {
-        Debug.WriteLine($"{this.Title} - {nameof(ToDateTapped)}");
+        ShowSelectDateGrid(toDateGrid, selectToDateGrid);
     }
 
     private void ToTimeTapped(object sender, TappedEventArgs e)
     {
-        Debug.WriteLine($"{this.Title} - {nameof(ToTimeTapped)}");
+        ShowSelectDateGrid(toDateGrid, selectToDateGrid);
     }
 
     private void FromTimeTapped(object sender, TappedEventArgs e)
     {
-        Debug.WriteLine($"{this.Title} - {nameof(FromTimeTapped)}");
+        ShowSelectDateGrid(fromDateGrid, selectFromDateGrid);
+    }
+
+    /// <summary>
+    /// Date and time are chosen in the selector's date-time picker (the Android code-behind opened
+    /// the hidden native pickers instead); nothing opens while the result list disables the input.
+    /// </summary>
+    private static void ShowSelectDateGrid(BorderedFrame dateGrid, Grid selectDateGrid)
+    {
+        if (!dateGrid.IsEnabled)
+        {
+            return;
+        }
+
+        selectDateGrid.IsVisible = true;
+        selectDateGrid.Opacity = 1;
     }
 
     private async void HideSelectToDateGrid(object sender, EventArgs e)
     {
-        Debug.WriteLine($"{this.Title} - {nameof(HideSelectToDateGrid)}");
+        selectToDateGrid.IsVisible = false;
+        selectToDateGrid.Opacity = 0;
+        toDateGrid.Focus();
     }
 
     private async void HideSelectFromDateGrid(object sender, EventArgs e)
     {
-        Debug.WriteLine($"{this.Title} - {nameof(HideSelectFromDateGrid)}");
+        selectFromDateGrid.IsVisible = false;
+        selectFromDateGrid.Opacity = 0;
+        fromDateGrid.Focus();
     }
+
+    /// <summary>
+    /// While the result list shows, the search inputs are greyed out and disabled.
+    /// </summary>
     private void DateParamStackPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        
+        if (e.PropertyName != IsVisibleProperty.PropertyName)
+        {
+            return;
+        }
+
+        CollectionView cv = sender as CollectionView;
+        if (cv.IsVisible && cv.IsEnabled)
+        {
+            toDateGrid.BackgroundColor = fromDateGrid.BackgroundColor = discountEntry.BackgroundColor = discountCodeEntry.BackgroundColor = AlrevelColors.alrevel_lysereGra;
+            toDateGrid.IsEnabled = fromDateGrid.IsEnabled = discountEntry.IsEnabled = false;
+            sortDistanceBtn.Focus();
+        }
+        else
+        {
+            toDateGrid.BackgroundColor = fromDateGrid.BackgroundColor = discountEntry.BackgroundColor = discountCodeEntry.BackgroundColor = AlrevelColors.alrevel_white;
+            toDateGrid.IsEnabled = fromDateGrid.IsEnabled = discountEntry.IsEnabled = true;
+            titleLabel.Focus();
+        }
     }
 }

@@ -205,8 +205,8 @@ public partial class FindParkingPageModel : BaseContentPageModel
                     IsBusy = true;
                     NoErrorParkings = false;
                     iata = findParkingFromCancel.Iata;
-                    FromDate = MinimumFromDateTime = findParkingFromCancel.FromDate;
-                    ToDate = findParkingFromCancel.ToDate;
+                    FromDate = MinimumFromDateTime = findParkingFromCancel.FromDate.Date;
+                    ToDate = findParkingFromCancel.ToDate.Date;
                     ToTime = findParkingFromCancel.ToDate.TimeOfDay;
                     FromTime = findParkingFromCancel.FromDate.TimeOfDay;
                     await UpdateParkingStatus();
@@ -222,8 +222,8 @@ public partial class FindParkingPageModel : BaseContentPageModel
                         Settings.OldParking = findParkingFromChange;
                         iata = findParkingFromChange.AirportIata;
                         MinimumFromDateTime = DateTime.Today;
-                        FromDate = findParkingFromChange.From;
-                        ToDate = findParkingFromChange.To;
+                        FromDate = findParkingFromChange.From.Date;
+                        ToDate = findParkingFromChange.To.Date;
                         ToTime = findParkingFromChange.To.TimeOfDay;
                         FromTime = findParkingFromChange.From.TimeOfDay;
                         changeReference = findParkingFromChange.Reference;
@@ -407,7 +407,7 @@ public partial class FindParkingPageModel : BaseContentPageModel
         IsSortDistance = true;
         // A new collection is assigned instead of sorting in place, so the binding gets one
         // property change.
-        Parkings = new ObservableCollection<ParkingViewModel>(Parkings.OrderBy(p => p.TransferTime));
+        Parkings = new ObservableCollection<ParkingViewModel>(Parkings.OrderBy(p => int.TryParse(p.TransferTime, out var minutes) ? minutes : (int?)null));
     }
 
     [RelayCommand]
@@ -467,7 +467,7 @@ public partial class FindParkingPageModel : BaseContentPageModel
         {
             // Lots with no transfer give a null key, and OrderBy puts nulls first. localParkings
             // keeps this order, while the sort commands reorder only Parkings.
-            localParkings = parkings.OrderBy(p => p.Transfers.FirstOrDefault()?.TransferTime).Select(p => new ParkingViewModel(p)).ToList();
+            localParkings = parkings.OrderBy(p => int.TryParse(p.Transfers.FirstOrDefault()?.TransferTime, out var minutes) ? minutes : (int?)null).Select(p => new ParkingViewModel(p)).ToList();
             foreach (ParkingViewModel parking in localParkings)
             {
                 Parkings.Add(parking);

@@ -21,7 +21,7 @@ using Microsoft.Maui.Dispatching;
 using Newtonsoft.Json;
 using Prism.Navigation;
 using Prism.Services;
-using static IxdaLix.Constants;
+using IxdaLix.Constants;
 using static IxdaLix.Constants.AppCenterEventCategory;
 using Strings = IxdaLix.Resources.Strings.Strings;
 using IxdaLix.AppAnalytics;
@@ -623,6 +623,8 @@ public partial class FlightPageModel : TripsBasePageModel
             });
         }
 
+        SetUpWelnovelTile();
+
         // The time is formatted with the invariant culture as 24-hour, for example "14:05".
         LastUpdatedFlightsFormatted = Strings.FlightPage_LastUpdated + " " + DateTime.Now.ToString("HH:mm", CultureInfo.InvariantCulture);
         // IsBusy was set by SetUpAllData or OnRemoveTilesOnTime, and it is cleared only after a
@@ -817,6 +819,8 @@ public partial class FlightPageModel : TripsBasePageModel
                 Offers = lostLuggage
             });
         }
+
+        SetUpWelnovelTile();
 
         LastUpdatedFlightsFormatted = Strings.FlightPage_LastUpdated + " " + DateTime.Now.ToString("HH:mm", CultureInfo.InvariantCulture);
 
@@ -1135,7 +1139,7 @@ public partial class FlightPageModel : TripsBasePageModel
     {
         // Following the return flight flips the direction: an arrival becomes a departure search
         // and the other way round.
-        TravelContext travelContext = Travel.TravelContext == TravelContext.ArrivalFlight ? TravelContext.DepartureFlight : TravelContext.ArrivalFlight;
+        TravelContext travelContext = Travel.TravelContext.ToDirection() == Direction.Arrival ? TravelContext.DepartureFlight : TravelContext.ArrivalFlight;
 
         AlrevelAirport fromAlrevelAirport = _alrevelAirportsService.Airport(Travel.Flight.DepartureMetadata.Iata);
         AlrevelAirport toAlrevelAirport = _alrevelAirportsService.Airport(Travel.Flight.ArrivalMetadata.Iata);
@@ -1143,7 +1147,7 @@ public partial class FlightPageModel : TripsBasePageModel
         // departure when that is unknown, and empty when both are known.
         var foreignAirportName = toAlrevelAirport is null ? Travel.Flight.ArrivalMetadata.NameCompact : fromAlrevelAirport is null ? Travel.Flight.DepartureMetadata.NameCompact : string.Empty;
 
-        var flightDate = Travel.TravelContext == TravelContext.ArrivalFlight ? Travel.Flight.Arrival.FlightArrivalDate : Travel.Flight.Departure.FlightDepartureDate;
+        var flightDate = Travel.TravelContext.ToDirection() == Direction.Arrival ? Travel.Flight.Arrival.FlightArrivalDate : Travel.Flight.Departure.FlightDepartureDate;
         await NavigateToAsync(PageName.SearchTravelPage, new NavigationParameters
         {
             {
@@ -1204,6 +1208,52 @@ public partial class FlightPageModel : TripsBasePageModel
                     TrackEventAISpecific(AIFactCategory, AIGeneralFactRecommendations);
                 }
                 break;
+        }
+
+        // Within its cap a kind of suggestion is asked anew; past it the popup shows the previous
+        // suggestions of that kind.
+        var withinCap = suggestionType switch
+        {
+            SuggestionType.Book => bookQueries <= MAX_BOOK_QUERIES_FLIGHT,
+            SuggestionType.Movie => movieQueries <= MAX_MOVIE_QUERIES_FLIGHT,
+            SuggestionType.Restaurant => restaurantQueries <= MAX_RESTAURANT_QUERIES_FLIGHT,
+            SuggestionType.Activities => experiencesQueries <= MAX_EXPERIENCES_QUERIES_FLIGHT,
+            _ => factQueries <= MAX_FACT_QUERIES_FLIGHT
+        };
+        var popupModel = new WelnovelAnswersPopupPageModel();
+        popupModel.Initialize(withinCap ? NavParamKey.FlightCityCountry : NavParamKey.PreviousSuggestions, GetWelnovelMetadata(suggestionType));
+        _popupService.ShowPopup(new WelnovelAnswersPopupPage { BindingContext = popupModel });
+    }
+
+    /// <summary>
+    /// The AI suggestions tile, behind the welnovel feature flag: one button per kind of
+    /// suggestion.
+    /// </summary>
+    private void SetUpWelnovelTile()
+    {
+        var welnovelTile = FlightTileList.FirstOrDefault(t => t.FlightTileType == FlightTileType.WelnovelTile);
+        if (!_optimizelyService.IsWelnovelFeatureOn())
+        {
+            if (welnovelTile is not null) FlightTileList.Remove(welnovelTile);
+            return;
+        }
+
+        if (welnovelTile is null)
+        {
+            FlightTileList.Add(new WelnovelFlightInfoTileModel
+            {
+                FlightTileType = FlightTileType.WelnovelTile,
+                Title = Strings.Welnovel_Suggestion_Tile_Title,
+                Info = Strings.Welnovel_Suggestion_Tile_Desc,
+                Offers = new List<FlightOffer>
+                {
+                    new WelnovelOffer { Title = Strings.Welnovel_Suggestion_Book, Row = 0, Column = 0, FlightOfferCommand = GetRecommendationsCommand, FlightOfferCommandParameter = SuggestionType.Book },
+                    new WelnovelOffer { Title = Strings.Welnovel_Suggestion_Movie, Row = 0, Column = 1, FlightOfferCommand = GetRecommendationsCommand, FlightOfferCommandParameter = SuggestionType.Movie },
+                    new WelnovelOffer { Title = Strings.Welnovel_Suggestion_Restaurant, Row = 1, Column = 0, FlightOfferCommand = GetRecommendationsCommand, FlightOfferCommandParameter = SuggestionType.Restaurant },
+                    new WelnovelOffer { Title = Strings.Welnovel_Suggestion_Activity, Row = 1, Column = 1, FlightOfferCommand = GetRecommendationsCommand, FlightOfferCommandParameter = SuggestionType.Activities },
+                    new WelnovelOffer { Title = Strings.Welnovel_Suggestion_Fact, Row = 2, Column = 0, ColumnSpan = 2, FlightOfferCommand = GetRecommendationsCommand, FlightOfferCommandParameter = SuggestionType.FunFact }
+                }
+            });
         }
     }
 

@@ -12,7 +12,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Prism.Services;
 
 using System.Threading.Tasks;
-using IxdaLix.Services.Models.Responses;
 
 namespace IxdaLix.Pages;
 

@@ -10,7 +10,10 @@ namespace IxdaLix.Pages
         /// <summary>
         /// The tabbed root with the airport, my travels and the profile, each in a navigation page.
         /// </summary>
-        public static readonly string TabbedRootUri = $"/{nameof(TabbedRootPage)}";
+        public static readonly string TabbedRootUri = $"/{nameof(TabbedRootPage)}"
+            + $"?createTab={nameof(BaseNavigationPage)}|{nameof(OnAirportPage)}"
+            + $"&createTab={nameof(BaseNavigationPage)}|{nameof(TravelsPage)}"
+            + $"&createTab={nameof(BaseNavigationPage)}|{nameof(ProfileTabPage)}";
 
         public LandingPageModel(INavigationService navigationService, IOptimizelyService optimizelyService)
             : base(navigationService, optimizelyService)

@@ -1,5 +1,4 @@
 using IxdaLix.Pages.Base;
-using IxdaLix.Services.Interface;
 using CommunityToolkit.Maui.Core.Extensions;
 using IxdaLix.Constants;
 

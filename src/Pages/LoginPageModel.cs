@@ -129,7 +129,7 @@ public partial class LoginPageModel(
         var url = arg?.Url;
         if (url == null) return;
 
-        if (url.Contains("auth.example") ||
+        if (url.Contains(LoginConstants.Domain) ||
             url.Contains("https://localhost/avinorauth-client-flightapp"))
         {
             await WvLogin_Navigating(url);

@@ -1,7 +1,6 @@
 using IxdaLix.AppAnalytics;
 using IxdaLix.Constants;
 using IxdaLix.Extensions;
-using IxdaLix.Pages._BaggageHandler;
 using IxdaLix.Pages.Base;
 using IxdaLix.Services;
 using IxdaLix.Services.Models;

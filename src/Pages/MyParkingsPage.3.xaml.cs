@@ -92,26 +92,29 @@ namespace IxdaLix.Pages
                 cancelInfo.SetBinding(Label.TextProperty, nameof(BookingViewModel.CanCancelMessage));
                 layout.Children.Add(cancelInfo);
 
-                var changeButton = new Button();
+                var changeButton = new Button { Text = Translate("MyParkingPage.Change") };
+                changeButton.SetBinding(Button.CommandProperty, PageCommand("ChangeBookingCommand"));
                 // "." binds the parameter to the whole BookingViewModel, so the handler receives
                 // the booking the button belongs to rather than a single field.
                 changeButton.SetBinding(Button.CommandParameterProperty, ".");
                 changeButton.SetBinding(VisualElement.IsVisibleProperty, nameof(BookingViewModel.CanChangeBooking));
                 layout.Children.Add(changeButton);
 
-                var extendButton = new Button();
+                var extendButton = new Button { Text = Translate("MyParkingPage.ChangeInfo") };
+                extendButton.SetBinding(Button.CommandProperty, PageCommand("ChangeInfoCommand"));
                 extendButton.SetBinding(Button.CommandParameterProperty, ".");
                 // Change and extend share the CanChangeBooking flag, so both buttons always appear
                 // and disappear together.
                 extendButton.SetBinding(VisualElement.IsVisibleProperty, nameof(BookingViewModel.CanChangeBooking));
                 layout.Children.Add(extendButton);
 
-                var cancelButton = new Button();
+                var cancelButton = new Button { Text = Translate("MyParkingPage.CancelBooking") };
+                cancelButton.SetBinding(Button.CommandProperty, PageCommand("CancelBookingCommand"));
                 cancelButton.SetBinding(Button.CommandParameterProperty, ".");
                 cancelButton.SetBinding(VisualElement.IsVisibleProperty, nameof(BookingViewModel.CanCancelBooking));
                 layout.Children.Add(cancelButton);
 
-                var canceled = new Label();
+                var canceled = new Label { Text = Translate("MyParkingPage.ParkingCanceled") };
                 // Visibility follows IsCanceled alone and does not depend on the change or cancel
                 // flags, so this label and the buttons above can be visible at the same time.
                 canceled.SetBinding(VisualElement.IsVisibleProperty, nameof(BookingViewModel.IsCanceled));
@@ -120,5 +123,11 @@ namespace IxdaLix.Pages
                 return layout;
             });
         }
+
+        /// <summary>
+        /// A booking's buttons run the page model's commands, found through the page.
+        /// </summary>
+        private static Binding PageCommand(string command) =>
+            new("BindingContext." + command, source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(MyParkingsPage)));
     }
 }

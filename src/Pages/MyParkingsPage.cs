@@ -4,7 +4,6 @@ using IxdaLix.Pages.Base;
 
 namespace IxdaLix.Pages
 {
-    [XamlFilePath("Pages/Parking/MyParkingsPage/MyParkingsPage.xaml")]
     public partial class MyParkingsPage : BaseContentPage
     {
         public MyParkingsPage()

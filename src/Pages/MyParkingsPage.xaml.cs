@@ -140,7 +140,7 @@ public partial class MyParkingsPage : BaseContentPage
         emptyView.Children.Add(emptyMessageLabel);
 
         bookingsView.EmptyView = emptyView;
-        bookingsView.ItemTemplate = new DataTemplate(LoadBookingItemTemplate);
+        bookingsView.ItemTemplate = CreateBookingTemplate();
 
         refreshView.Content = bookingsView;
         grid.Children.Add(refreshView);

@@ -2,6 +2,7 @@ using System.Collections.Specialized;
 using System.Web;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using IxdaLix.AppAnalytics;
 using IxdaLix.Constants;
 using IxdaLix.Extensions;
@@ -280,7 +281,7 @@ public partial class NetsPageModel : BaseContentPageModel
 		// The web view stays visible for any address that doesn't contain this one, and the back
 		// button is shown only when it is hidden. url is set in Navigating, so this assumes
 		// Navigating ran first with a non-null address.
-		WebViewIsVisible = url!.Contains("https://i-am-coming-back-from-payment.com") is false;
+		WebViewIsVisible = url!.Contains("https://i-am-coming-back-from-parking-payment.com") is false;
 		ShowBackButton = !WebViewIsVisible;
 	}
 
@@ -296,7 +297,7 @@ public partial class NetsPageModel : BaseContentPageModel
 			else
 				Settings.NewEvStatusProfile = true;
 
-			MessagingCenter.Send(this, MessageKey.ProfileTabChangeIcon);
+			WeakReferenceMessenger.Default.Send(this, MessageKey.ProfileTabChangeIcon);
 		}
 
 		// Only the parking flow opens the receipt. Other contexts only update the profile flag.

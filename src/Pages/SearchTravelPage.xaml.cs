@@ -38,9 +38,9 @@ namespace IxdaLix.Pages
             Resources.Add("SingleSelectionConverter", singleSelectionConverter);
 
             BackgroundColor = AlrevelColors.alrevel_lysereGra;
-            SetBinding(CloseCommandProperty, "GoBackCommand");
+            this.SetBinding(CloseCommandProperty, "GoBackCommand");
             IconImageSource = ImageSource.FromFile("flights.png");
-            SetBinding(NavigationTitleProperty, "NavigationTitle");
+            this.SetBinding(NavigationTitleProperty, "NavigationTitle");
             SetValue(ShowCloseButtonProperty, true);
             Title = "Søk";
 

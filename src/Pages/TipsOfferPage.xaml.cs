@@ -33,7 +33,7 @@ public partial class TipsOfferPage : BaseContentPage
 		{
 			// Last visible index plus one equals the item count at the end, e.g. index 9 of 10
 			// items.
-			if ((e.LastVisibleItemIndex + 1) == ((CollectionView)sender).ItemsSource?.Count())
+			if ((e.LastVisibleItemIndex + 1) == ((CollectionView)sender).ItemsSource?.Cast<object>().Count())
 			{
 				if (model.Type == TagType.TRAVEL_TIPS)
 				{

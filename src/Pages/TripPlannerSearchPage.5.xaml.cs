@@ -13,7 +13,7 @@ using IxdaLix.Views.Entur;
 
 public partial class TripPlannerSearchPage : BaseContentPage
 {
-  private sealed partial class PublicTransportTripTemplate {
+  internal sealed partial class PublicTransportTripTemplate {
     /// <summary>
     /// Builds one result row and returns a new cell on every call, so rows never share views.
     /// </summary>

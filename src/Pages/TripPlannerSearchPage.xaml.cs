@@ -3,10 +3,8 @@ using IxdaLix.Extensions;
 using IxdaLix.Pages.Base;
 using System.ComponentModel;
 using IxdaLix.Models;
-using IxdaLix.ViewModels.Airport.TripPlannerSearchPage;
 using Microsoft.Maui.Controls.Shapes;
 using IxdaLix.Converters;
-using IxdaLix.Interfaces;
 
 namespace IxdaLix.Pages;
 
@@ -31,7 +29,9 @@ public partial class TripPlannerSearchPage : BaseContentPage
     }
     private async void Handle_ToPlaceEntryPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        if (e.PropertyName != AlrevelEntry.EntryEnabledProperty.PropertyName)
+        // Before the page is shown there is nothing to animate (nor an animation manager); the
+        // XAML's row heights are the search layout.
+        if (e.PropertyName != AlrevelEntry.EntryEnabledProperty.PropertyName || Handler is null)
         {
             return;
         }
@@ -70,7 +70,7 @@ public partial class TripPlannerSearchPage : BaseContentPage
     private void Handle_FromPlaceEntryPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
 
-        if (e.PropertyName != AlrevelEntry.EnabledTextFontSizeProperty.PropertyName)
+        if (e.PropertyName != AlrevelEntry.EnabledTextFontSizeProperty.PropertyName || Handler is null)
         {
             return;
         }

@@ -11,6 +11,7 @@ using IxdaLix.ViewModels;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.ApplicationModel;
+using Prism.Ioc;
 using Prism.Navigation;
 using Prism.Services;
 using System;
@@ -52,8 +53,7 @@ namespace IxdaLix.Pages
         }
 
         /// <summary>
-        /// This constructor never sets the permissions service, so SubscribeToFlightPush needs the
-        /// other constructor.
+        /// The permissions service, which this constructor isn't given, comes from the container.
         /// </summary>
         public TripsBasePageModel(IDeviceService deviceService, IPageDialogService pageDialogService, IPushService pushService, IShareService shareService, ITravelService travelService, INavigationService navigationService, IOptimizelyService optimizelyService, IWeatherService weatherService) : base(navigationService, optimizelyService, weatherService)
         {
@@ -62,6 +62,7 @@ namespace IxdaLix.Pages
             _pushService = pushService;
             _shareService = shareService;
             _travelService = travelService;
+            _permissionsService = ContainerLocator.Container.Resolve<IPermissionsService>();
             _dateTimeFormat = LanguageHelper.CurrentLanguage().Equals("no") ? "dd. MMM kl HH:mm" : "dd MMM. HH:mm";
         }
 

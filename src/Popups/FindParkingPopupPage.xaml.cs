@@ -15,6 +15,10 @@ public partial class FindParkingPopupPage : BasePopUpPage
     /// </summary>
     private void TapGestureRecognizer_OnTapped(object sender, TappedEventArgs e)
     {
+#if ANDROID
         (AirportPicker.Handler as IPickerHandler).PlatformView.PerformClick();
+#else
+        AirportPicker.IsOpen = true;
+#endif
     }
 }

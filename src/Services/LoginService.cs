@@ -106,7 +106,7 @@ public class LoginService : ILoginService
                     // server rejects it, e.g. ExpiresIn 3600 gives an expiry 3540 seconds from
                     // now.
                     Settings.AccessTokenExpires = DateTime.UtcNow.AddSeconds(response.ExpiresIn - AccessTokenExpirationSeconds);
-                    Settings.RefreshTokenExpires = DateTime.UtcNow.AddSeconds(response.ExpiresIn - _refreshTokenExpirationSeconds);
+                    Settings.RefreshTokenExpires = DateTime.UtcNow.AddSeconds(_refreshTokenExpirationSeconds);
                     account.RefreshToken = response.RefreshToken;
                     account.AccessToken = response.AccessToken;
 
@@ -173,7 +173,7 @@ public class LoginService : ILoginService
                     if (response is { AccessToken: not null })
                     {
                         Settings.AccessTokenExpires = DateTime.UtcNow.AddSeconds(response.ExpiresIn - AccessTokenExpirationSeconds);
-                        Settings.RefreshTokenExpires = DateTime.UtcNow.AddSeconds(response.ExpiresIn - _refreshTokenExpirationSeconds);
+                        Settings.RefreshTokenExpires = DateTime.UtcNow.AddSeconds(_refreshTokenExpirationSeconds);
                         account.RefreshToken = response.RefreshToken;
                         account.AccessToken = response.AccessToken;
 

@@ -373,7 +373,12 @@ public sealed partial class Screen
         switch (content)
         {
             case null: return;
-            case View view: Walk(view, depth, parent); return;
+            case View view:
+                // As the platform lists do, a header/footer/empty view joins the list's logical
+                // tree, so it takes the list's binding context.
+                if (view.Parent == null) owner.AddLogicalChild(view);
+                Walk(view, depth, parent);
+                return;
             default:
                 var text = OneLine(content.ToString());
                 if (text.Length > 0) Add(depth, parent, text, content);

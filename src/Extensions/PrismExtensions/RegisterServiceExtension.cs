@@ -16,41 +16,44 @@ namespace IxdaLix.Extensions.PrismExtensions
             {
                 // Every service is a singleton: one shared instance for the app's lifetime, so any
                 // state it holds is seen by every page model that resolves it.
-                // NOT YET BUILT: container.RegisterSingleton<IAirportService, AirportService>();
-                // NOT YET BUILT: container.RegisterSingleton<IAppInformationService, AppInformationService>();
-                // NOT YET BUILT: container.RegisterSingleton<IAssistantService, AssistantService>();
-                // NOT YET BUILT: container.RegisterSingleton<IAlrevelAirportsService, AlrevelAirportsService>();
-                // NOT YET BUILT: container.RegisterSingleton<IBaggageService, BaggageService>();
-                // NOT YET BUILT: container.RegisterSingleton<IWelnovelService, WelnovelService>();
-                // NOT YET BUILT: container.RegisterSingleton<IConnectivityService, ConnectivityService>();
-                // NOT YET BUILT: container.RegisterSingleton<IDeviceService, DeviceService>();
-                // NOT YET BUILT: container.RegisterSingleton<IConsentsService, ConsentsService>();
-                // NOT YET BUILT: container.RegisterSingleton<ICreditCardService, CreditCardService>();
-                // NOT YET BUILT: container.RegisterSingleton<IFacilitiesWebService, FacilitiesWebService>();
-                // NOT YET BUILT: container.RegisterSingleton<IFlightWebService, FlightWebService>();
-                // NOT YET BUILT: container.RegisterSingleton<IFollowFlightService, FollowFlightService>();
-                // NOT YET BUILT: container.RegisterSingleton<IEmailService, EmailService>();
-                // NOT YET BUILT: container.RegisterSingleton<IEnTurService, EnTurService>();
-                // NOT YET BUILT: container.RegisterSingleton<IHotelService, HotelService>();
-                // NOT YET BUILT: container.RegisterSingleton<IInformationService, InformationService>();
-                // NOT YET BUILT: container.RegisterSingleton<IInternalService, InternalService>();
-                // NOT YET BUILT: container.RegisterSingleton<ILocationService, LocationService>();
-                // NOT YET BUILT: container.RegisterSingleton<ILoginService, LoginService>();
-                // NOT YET BUILT: container.RegisterSingleton<IOptimizelyService, OptimizelyService>();
-                // NOT YET BUILT: container.RegisterSingleton<IParkingService, ParkingService>();
+                container.RegisterSingleton<IAccountStore, AccountStore>();
+                container.RegisterSingleton<IAirportService, AirportService>();
+                container.RegisterSingleton<IAppInformationService, AppInformationService>();
+                container.RegisterSingleton<IAssistantService, AssistantService>();
+                container.RegisterSingleton<IAlrevelAirportsService, AlrevelAirportsService>();
+                container.RegisterSingleton<IBaggageService, BaggageService>();
+                container.RegisterSingleton<IWelnovelService, WelnovelService>();
+                container.RegisterSingleton<IConnectivityService, ConnectivityService>();
+                container.RegisterSingleton<IDeviceService, DeviceService>();
+                container.RegisterSingleton<IConsentsService, ConsentsService>();
+                container.RegisterSingleton<ICreditCardService, CreditCardService>();
+                container.RegisterSingleton<IFacilitiesWebService, FacilitiesWebService>();
+                container.RegisterSingleton<IFlightWebService, FlightWebService>();
+                container.RegisterSingleton<IFollowFlightService, FollowFlightService>();
+                container.RegisterSingleton<IEmailService, EmailService>();
+                container.RegisterSingleton<IEnTurService, EnTurService>();
+                container.RegisterSingleton<IHotelService, HotelService>();
+                container.RegisterSingleton<IInformationService, InformationService>();
+                container.RegisterSingleton<IInternalService, InternalService>();
+                container.RegisterSingleton<ILocationService, LocationService>();
+                container.RegisterSingleton<ILoginService, LoginService>();
+                container.RegisterSingleton<IOptimizelyService, OptimizelyService>();
+                container.RegisterSingleton<IParkingService, ParkingService>();
+                container.RegisterSingleton<IPermissionsService, PermissionsService>();
                 container.RegisterSingleton<IPhoneService, PhoneService>();
                 // Registered as a singleton like the rest, so all consumers share one profile
                 // instance.
-                // NOT YET BUILT: container.RegisterSingleton<IProfileCore, ProfileCore>();
-                // NOT YET BUILT: container.RegisterSingleton<IProfileWebService, ProfileWebService>();
-                // NOT YET BUILT: container.RegisterSingleton<IPushService, PushService>();
-                // NOT YET BUILT: container.RegisterSingleton<IQueueWebService, QueueWebService>();
-                // NOT YET BUILT: container.RegisterSingleton<IShareService, ShareService>();
-                // NOT YET BUILT: container.RegisterSingleton<ISmsService, SmsService>();
-                // NOT YET BUILT: container.RegisterSingleton<IStatusMessagesWebService, StatusMessagesWebService>();
-                // NOT YET BUILT: container.RegisterSingleton<ITipsWebService, TipsWebService>();
-                // NOT YET BUILT: container.RegisterSingleton<ITravelService, TravelService>();
-                // NOT YET BUILT: container.RegisterSingleton<IWeatherService, WeatherService>();
+                container.RegisterSingleton<IProfileCore, ProfileCore>();
+                container.RegisterSingleton<IProfileWebService, ProfileWebService>();
+                container.RegisterSingleton<IPushService, PushService>();
+                container.RegisterSingleton<IQueueWebService, QueueWebService>();
+                container.RegisterSingleton<IShareService, ShareService>();
+                container.RegisterSingleton<ISmsService, SmsService>();
+                container.RegisterSingleton<IStatusMessagesWebService, StatusMessagesWebService>();
+                container.RegisterSingleton<ITipsWebService, TipsWebService>();
+                container.RegisterSingleton<ITravelService, TravelService>();
+                container.RegisterSingleton<IWeatherService, WeatherService>();
+                container.RegisterSingleton<IWebViewUtils, WebViewUtils>();
             });
 
             return builder;

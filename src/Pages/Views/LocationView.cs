@@ -73,7 +73,7 @@ public class LocationView : Grid
     int rowIndex = 0;
 
 
-    foreach (var location in newValue as List<Location>)
+    foreach (var location in newValue as List<ViewModels.Location>)
     {
       // The first name row is shorter and has no top margin; later ones get 15 units of margin to
       // separate them from the previous location.

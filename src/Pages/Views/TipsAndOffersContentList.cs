@@ -76,7 +76,7 @@ namespace IxdaLix.Pages.Views
                 }
 
                 this.AddChild(descriptionView, column: 0, row: row);
-                SetColumnSpan(descriptionView, 2);
+                SetColumnSpan((BindableObject)descriptionView, 2);
                 row++;
             }
         }

@@ -1,11 +1,20 @@
+using System.ComponentModel;
+
 namespace IxdaLix.Services.Models
 {
     /// <summary>
     /// One of the operator's airports. Stored in Settings (selected and favourite airports, weather
     /// and forecast caches), so it must round-trip through JSON.
     /// </summary>
-    public class AlrevelAirport
+    public class AlrevelAirport : INotifyPropertyChanged
     {
+        private bool favourite;
+
+        /// <summary>
+        /// Raised for Favourite, so an airport list shows a star flipped on the shown instance.
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public string Name { get; set; }
 
         public string Iata { get; set; }
@@ -24,7 +33,15 @@ namespace IxdaLix.Services.Models
         /// </summary>
         public int Altitude { get; set; }
 
-        public bool Favourite { get; set; }
+        public bool Favourite
+        {
+            get => favourite;
+            set
+            {
+                favourite = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Favourite)));
+            }
+        }
 
         public string ShortName { get; set; }
 

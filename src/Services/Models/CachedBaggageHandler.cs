@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace IxdaLix.Services.Models
 {
@@ -10,5 +11,7 @@ namespace IxdaLix.Services.Models
         public string Iata { get; set; }
 
         public DateTime Updated { get; set; }
+
+        public List<BaggageHandler> BaggageHandlers { get; set; }
     }
 }

@@ -10,5 +10,7 @@ namespace IxdaLix.Services.Models
         public string Iata { get; set; }
 
         public DateTime Updated { get; set; }
+
+        public Facilities Facilities { get; set; }
     }
 }

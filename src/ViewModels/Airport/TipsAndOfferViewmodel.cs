@@ -80,6 +80,17 @@ namespace IxdaLix.ViewModels.Airport
             ShowUrlButton = Url.IsPresent() && UrlLabel.Equals(Strings.OffersPage_Facilities_ReadMore);
         }
 
+        public TipsAndOfferViewModel(Services.Hotel hotel)
+        {
+            ImageUriSource = hotel.ImageUrl;
+            Title = hotel.Name;
+            Location = hotel.Address;
+            Description = hotel.Description;
+            Url = hotel.Url;
+            UrlLabel = Url.IsPresent() ? Strings.OffersPage_Facilities_ReadMore : null;
+            ShowUrlButton = Url.IsPresent();
+        }
+
         /// <summary>
         /// Spoken card text: title, description and location run together without a separator, then
         /// one line per content item, then the link action.

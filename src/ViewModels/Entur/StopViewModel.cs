@@ -62,7 +62,7 @@ namespace IxdaLix.ViewModels.Entur
 
         public string EnTurId { get; set; }
         public string Label { get; set; }
-        public Location Location { get; set; }
+        public Microsoft.Maui.Devices.Sensors.Location Location { get; set; }
 
         /// <summary>
         /// Maps a stop category to a bundled icon file; any category not listed gets an empty

@@ -9,7 +9,10 @@ namespace IxdaLix.ViewModels.ParkingBooking
         public readonly string ExtraId;
         public readonly OfferLine Offer;
 
-        public bool CanBeSelected { get; set; } = true;
+        private bool canBeSelected = true;
+        private bool selected;
+
+        public bool CanBeSelected { get => canBeSelected; set => SetProperty(ref canBeSelected, value); }
 
         /// <summary>
         /// Price falls back to the offer's own PricePerUnit only when no price is passed; an
@@ -30,7 +33,7 @@ namespace IxdaLix.ViewModels.ParkingBooking
         public string Description { get; set; }
         public string Icon { get; set; }
         public double Price { get; set; }
-        public bool Selected { get; set; }
+        public bool Selected { get => selected; set => SetProperty(ref selected, value); }
 
         /// <summary>
         /// Formats Price with the current culture, so 12.5 shows as "kr 12.5" or "kr 12,5"

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
-using IxdaLix.Assets.Contracts;
 using IxdaLix.Controls;
-using IxdaLix.Extensions.Converters;
-using IxdaLix.Extensions.Converters.Entur;
-using IxdaLix.Resources.Localization;
 using IxdaLix.ViewModels;
 using IxdaLix.ViewModels.Entur;
 using Microsoft.Maui.Controls;

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using IxdaLix.Assets.Contracts;
 using IxdaLix.Controls;
 using IxdaLix.Extensions;
-using IxdaLix.Extensions.Converters;
-using IxdaLix.Extensions.Converters.Entur;
 using IxdaLix.Extensions.ControlExtensions;
 using IxdaLix.Helpers;
-using IxdaLix.Resources.Localization;
 using IxdaLix.Services.Enums;
 using IxdaLix.Styles;
 using IxdaLix.ViewModels;
@@ -448,7 +444,7 @@ public class TransportMapView : Grid
 			BackgroundColor = Colors.Transparent
 		};
 
-		this.AddChild(contentView, row: 1, rowSpan: 2, columnSpan: 3);
+		this.AddChild(contentView, row: 1, rowspan: 2, columnspan: 3);
 
 		SetContentViewTapGesture(contentView);
 	}
