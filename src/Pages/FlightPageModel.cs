@@ -242,6 +242,13 @@ public partial class FlightPageModel : TripsBasePageModel
             }
         }
 
+        // The trips saved to the flight in the trip planner replace the list, as the favourites do.
+        if (parameters.ContainsKey(NavParamKey.TransportAddedToFlight))
+        {
+            Travel.Transports = parameters.GetValue<List<PublicTransportTripViewModel>>(NavParamKey.TransportAddedToFlight);
+            _travelService.Update(Travel);
+        }
+
         // Every navigation back to the page rebuilds the tiles and the weather, so changes made
         // elsewhere are picked up.
         SetUpAllData(Travel);
@@ -387,6 +394,7 @@ public partial class FlightPageModel : TripsBasePageModel
                 Icon = "bustrain.png",
                 FlightOfferCommand = GoToTransportPageCommand
             });
+            publicTransportList.AddRange(SetUpTransportsForFlightList());
         }
 
         // Existing bookings replace the parking search offer, so the user never sees both parking
@@ -725,6 +733,7 @@ public partial class FlightPageModel : TripsBasePageModel
             Icon = "bustrain.png",
             FlightOfferCommand = GoToTransportPageCommand
         }};
+        publicTransportList.AddRange(SetUpTransportsForFlightList());
 
         if (parkingsForFlight.Any())
         {
@@ -917,7 +926,7 @@ public partial class FlightPageModel : TripsBasePageModel
         FlightOfferCommandParameter = facility
     }).ToList();
 
-    private List<FlightOffer> SetUpTransportsForFlightList() => Travel.Transports.Select(trip => new FlightOffer
+    private List<FlightOffer> SetUpTransportsForFlightList() => Travel.Transports.OrEmptyIfNull().Select(trip => new FlightOffer
     {
         Title = trip.ToFromPlaces,
         Icon = "TilFra_flyplassen",

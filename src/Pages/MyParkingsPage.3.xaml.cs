@@ -47,7 +47,7 @@ namespace IxdaLix.Pages
                 to.SetBinding(Label.TextProperty, nameof(BookingViewModel.FormattedTo));
                 layout.Children.Add(to);
 
-                var extras = new CollectionView();
+                var extras = new CollectionView { ItemTemplate = ParkingResumeReceiptPage.OfferlineTemplate };
                 // Extras is bound as ItemsSource for four separate CollectionViews. A change to
                 // the Extras collection is reflected in all of them.
                 extras.SetBinding(ItemsView.ItemsSourceProperty, nameof(BookingViewModel.Extras));
@@ -57,7 +57,7 @@ namespace IxdaLix.Pages
                 productName.SetBinding(Label.TextProperty, nameof(BookingViewModel.ProductName));
                 layout.Children.Add(productName);
 
-                var extrasDetails = new CollectionView();
+                var extrasDetails = new CollectionView { ItemTemplate = ParkingResumeReceiptPage.OfferlineTemplate };
                 extrasDetails.SetBinding(ItemsView.ItemsSourceProperty, nameof(BookingViewModel.Extras));
                 layout.Children.Add(extrasDetails);
 
@@ -69,11 +69,11 @@ namespace IxdaLix.Pages
                 price.SetBinding(Label.TextProperty, nameof(BookingViewModel.PriceFormatted));
                 layout.Children.Add(price);
 
-                var extrasSummary = new CollectionView();
+                var extrasSummary = new CollectionView { ItemTemplate = ParkingResumeReceiptPage.OfferlineTemplate };
                 extrasSummary.SetBinding(ItemsView.ItemsSourceProperty, nameof(BookingViewModel.Extras));
                 layout.Children.Add(extrasSummary);
 
-                var extrasLines = new CollectionView();
+                var extrasLines = new CollectionView { ItemTemplate = ParkingResumeReceiptPage.OfferlineTemplate };
                 extrasLines.SetBinding(ItemsView.ItemsSourceProperty, nameof(BookingViewModel.Extras));
                 layout.Children.Add(extrasLines);
 

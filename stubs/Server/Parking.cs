@@ -11,7 +11,7 @@
 //   POST /parking/amend/{ref}    prices the changed booking: the difference goes to the terminal, a
 //                                change that costs nothing more answers with the return address;
 //   POST /parking/cancel, PUT /parking/update, GET /booking/external-bookings,
-//   POST /booking/external-booking (bearer token of the sign-in stand-in): the signed-in user's
+//   POST /booking/external-booking (bearer token of the sign-in stand-in, SignIn.cs): the user's
 //                                bookings, and linking a booking found by e-mail and reference.
 // Data: data.json's "parking" section (airports, carParks with products and tariffs, extras,
 // discountCodes, bookings; a booking's dates may be given relative to today as fromDays/fromTime/
@@ -133,7 +133,7 @@ public static class Parking
         booking["owner"] = UserOf(state, (string)dto["AccessToken"]);
         booking["created"] = Now(state).ToString(TimeFormat, CultureInfo.InvariantCulture);
         ((JsonArray)parking["bookings"]).Add(booking);
-        var payment = ParkingPayment.Register(state, (string)booking["reference"], (string)booking["carParkId"], (double)booking["price"], (string)dto["ReturnUrl"]);
+        var payment = ParkingPayment.Register(state, (string)booking["reference"], (string)booking["carParkId"], (double)booking["price"], (string)dto["ReturnUrl"], (string)dto["PaymentId"]);
         booking["transactionId"] = (string)payment["transactionId"];
         return Results.Json(PaymentData(payment));
     });
@@ -161,7 +161,7 @@ public static class Parking
                 ["ErrorMessage"] = null,
             });
         }
-        var payment = ParkingPayment.Register(state, reference, (string)order["carParkId"], difference, returnUrl);
+        var payment = ParkingPayment.Register(state, reference, (string)order["carParkId"], difference, returnUrl, (string)dto["PaymentId"]);
         return Results.Json(PaymentData(payment));
     });
 
@@ -389,18 +389,9 @@ public static class Parking
         });
     });
 
-    static string UserOf(State state, HttpRequest request)
-    {
-        var header = request.Headers.Authorization.ToString();
-        return header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? UserOf(state, header[7..].Trim()) : null;
-    }
+    static string UserOf(State state, HttpRequest request) => SignIn.UserOf(state, request);
 
-    /// <summary>
-    /// The user a sign-in access token stands for: the data file's user ("parking"."user", the
-    /// one the sign-in stand-in signs in); null without a token.
-    /// </summary>
-    static string UserOf(State state, string token)
-        => string.IsNullOrWhiteSpace(token) ? null : (string)state.Section("parking")["user"];
+    static string UserOf(State state, string token) => string.IsNullOrWhiteSpace(token) ? null : SignIn.UserOf(state, token);
 
     static IEnumerable<JsonObject> Owned(JsonObject parking, string user) => Bookings(parking).Where(b => (string)b["owner"] == user);
 

@@ -5,7 +5,7 @@
 // "parkingPayment": { "pay": true } is set, which only a test's own call does:
 // POST /_test/parking-payment/pay with {"pay": true|false}. A paid redirect carries the query the
 // parking API's confirmation checks (apiKey, carPark, created, hash, reference, status=Paid) and
-// pays with "parkingPayment"'s card.
+// pays with the saved card the app chose ("cards"."saved", Cards.cs) or else "parkingPayment"'s card.
 using System.Globalization;
 using System.Text.Json.Nodes;
 
@@ -27,7 +27,7 @@ public static class ParkingPayment
     }
 
     /// <summary>Registers a payment for a parking reference; call inside State.Change.</summary>
-    internal static JsonObject Register(State state, string reference, string carPark, double amount, string returnUrl)
+    internal static JsonObject Register(State state, string reference, string carPark, double amount, string returnUrl, string paymentId)
     {
         var section = state.Section("parkingPayment");
         if (section["payments"] is not JsonArray payments)
@@ -40,6 +40,7 @@ public static class ParkingPayment
             ["carPark"] = carPark,
             ["amount"] = amount,
             ["returnUrl"] = returnUrl,
+            ["paymentId"] = paymentId,
             ["terminalUrl"] = Terminal + transactionId,
             ["status"] = "pending",
         };
@@ -77,8 +78,11 @@ public static class ParkingPayment
             System.Text.Encoding.UTF8.GetBytes(transactionId + reference + created)))[..32].ToLowerInvariant();
         payment["status"] = "paid";
         payment["hash"] = hash;
-        payment["maskedPan"] = (string)section["card"]?["maskedPan"];
-        payment["paymentMethodType"] = (string)section["card"]?["issuer"];
+        // A saved card the app chose (Cards.cs's "cards"."saved"), else the card typed on the terminal.
+        var card = (state.Section("cards")["saved"] as JsonArray)?.OfType<JsonObject>().FirstOrDefault(c => (string)c["id"] == (string)payment["paymentId"])
+                   ?? section["card"];
+        payment["maskedPan"] = (string)card?["maskedPan"];
+        payment["paymentMethodType"] = (string)card?["issuer"];
         return Results.Redirect($"{returnUrl}?apiKey=parking-terminal&carPark={Uri.EscapeDataString((string)payment["carPark"])}&created={Uri.EscapeDataString(created)}&hash={hash}&reference={reference}&status=Paid");
     });
 

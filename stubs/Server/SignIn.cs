@@ -50,6 +50,13 @@ public static class SignIn
         });
     }
 
+    /// <summary>The user id a valid access token sent in a request body (as the parking API takes it) stands for; null otherwise.</summary>
+    public static string UserOf(State state, string token) => state.Read(_ =>
+    {
+        var issued = Tokens(state).FirstOrDefault(t => (string)t["accessToken"] == token);
+        return issued != null && (long)issued["expires"] > state.Now.ToUnixTimeSeconds() ? (string)issued["user"] : null;
+    });
+
     /// <summary>The signed-in user's profile ("profile"."user"), or null once deleted; call inside Read/Change.</summary>
     internal static JsonObject User(State state) => state.Section("profile")["user"] as JsonObject;
 
