@@ -39,7 +39,7 @@ public sealed class AppStart : IDisposable
         start.App = MauiProgram.CreateMauiApp();
         var application = (IApplication)start.App.Services.GetRequiredService<IApplication>();
         start.Window = (Window)application.CreateWindow(new ActivationState(new MauiContext(start.App.Services)));
-        start.Screen.Attach(start.Window);
+        start.Screen.Attach(start.Window, start.App.Services);
         start.Screen.RunUntilIdle();
         return start;
     }

@@ -29,9 +29,7 @@ public partial class TripPlannerSearchPage : BaseContentPage
     }
     private async void Handle_ToPlaceEntryPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        // Before the page is shown there is nothing to animate (nor an animation manager); the
-        // XAML's row heights are the search layout.
-        if (e.PropertyName != AlrevelEntry.EntryEnabledProperty.PropertyName || Handler is null)
+        if (e.PropertyName != AlrevelEntry.EntryEnabledProperty.PropertyName)
         {
             return;
         }
@@ -70,7 +68,7 @@ public partial class TripPlannerSearchPage : BaseContentPage
     private void Handle_FromPlaceEntryPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
 
-        if (e.PropertyName != AlrevelEntry.EnabledTextFontSizeProperty.PropertyName || Handler is null)
+        if (e.PropertyName != AlrevelEntry.EnabledTextFontSizeProperty.PropertyName)
         {
             return;
         }

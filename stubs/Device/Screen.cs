@@ -24,6 +24,7 @@ public sealed partial class Screen
     readonly List<Dialog> _dialogs = new();
     readonly List<Task> _awaited = new();
     Window _window;
+    UiTicker _ticker;
 
     internal Screen(Phone phone)
     {
@@ -37,8 +38,19 @@ public sealed partial class Screen
     /// <summary>The window shown; null until <see cref="Attach"/>.</summary>
     public Window Window => _window;
 
-    /// <summary>Shows this window (null: the first window of Application.Current).</summary>
-    public void Attach(Window window) => _window = window ?? Application.Current?.Windows.FirstOrDefault();
+    /// <summary>
+    /// Shows this window (null: the first window of Application.Current) and gives the app and the
+    /// window handlers over the app's services, as the phone's renderer would, so animations run
+    /// (Handlers.cs).
+    /// </summary>
+    public void Attach(Window window, IServiceProvider services)
+    {
+        _window = window ?? Application.Current?.Windows.FirstOrDefault();
+        _ticker = new UiTicker(_phone.Dispatcher);
+        var context = PhoneHandler.CreateContext(services, _ticker);
+        _window.Parent.Handler = new PhoneHandler(context);
+        _window.Handler = new WindowHandler(context);
+    }
 
     /// <summary>Runs queued work until the app is idle, then returns the printed screen.</summary>
     public string Render()
@@ -125,9 +137,9 @@ public sealed partial class Screen
     }
 
     /// <summary>
-    /// Runs queued work until nothing was queued and no HTTP request was open for a short while
-    /// (longer while an async void method or async command is still running, unless a dialog waits
-    /// for an answer), and web views have loaded their addresses. False if the cap was reached.
+    /// Runs queued work until nothing was queued, no HTTP request was open and no animation ran for a
+    /// short while (longer while an async void method or async command is still running, unless a
+    /// dialog waits for an answer), and web views have loaded their addresses. False if the cap was reached.
     /// </summary>
     public bool RunUntilIdle()
     {
@@ -143,7 +155,7 @@ public sealed partial class Screen
                 last = clock.Elapsed;
                 continue;
             }
-            if (Phone.HttpActive > 0 || _web.Busy) last = clock.Elapsed;
+            if (Phone.HttpActive > 0 || _web.Busy || _ticker?.IsRunning == true) last = clock.Elapsed;
             var quiet = AppAwaiting() && !DialogOpen ? QuietWhileAwaiting : Quiet;
             if (clock.Elapsed - last >= quiet)
             {

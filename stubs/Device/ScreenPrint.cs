@@ -123,6 +123,11 @@ public sealed partial class Screen
 
     static string Quoted(string text) => string.IsNullOrEmpty(text) ? "" : $" \"{OneLine(text)}\"";
 
+    static IEnumerable<Element> OpenPickers(Element element) =>
+        element is Picker { IsOpen: true } or DatePicker { IsOpen: true } or TimePicker { IsOpen: true }
+            ? new[] { element }
+            : ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>().SelectMany(OpenPickers);
+
     static string OneLine(string text) => Regex.Replace(text ?? "", @"\s*\r?\n\s*", " / ").Trim();
 
     Row Add(int depth, Row parent, string text, object target, Func<string> tap = null)
@@ -134,7 +139,13 @@ public sealed partial class Screen
 
     void Walk(Element element, int depth, Row parent)
     {
-        if (element is VisualElement { IsVisible: false }) return;
+        if (element is VisualElement { IsVisible: false })
+        {
+            // A picker the app opens shows its choices over the page, as the phone's picker dialog
+            // does, even where the picker itself is hidden.
+            foreach (var open in OpenPickers(element)) WalkVisible(open, depth, parent);
+            return;
+        }
         try
         {
             WalkVisible(element, depth, parent);

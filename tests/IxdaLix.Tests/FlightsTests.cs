@@ -1,0 +1,209 @@
+using IxdaLix.Host;
+using Microsoft.Maui.Networking;
+using Xunit;
+
+namespace IxdaLix.Tests;
+
+/// <summary>
+/// Flights and my travels (jobs F1–F9) on the server stand-in's daily schedule: BA763 Oslo–London
+/// 10:05, BA762 back 14:20 (London time), SK263 Oslo–Bergen 12:30 with a new time, ...; a leg's id
+/// is its flight and local date (BA763-20250601). The signed-in user follows DY613 Bergen–Oslo
+/// tomorrow on the follow-flight server.
+/// </summary>
+public class FlightsTests
+{
+    static string LegId(string flight, int days) =>
+        $"{flight}-{TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, TimeZoneInfo.FindSystemTimeZoneById("Europe/Oslo")).AddDays(days):yyyyMMdd}";
+
+    /// <summary>The screen's element texts without their numbers.</summary>
+    static List<string> Lines(string screen) =>
+        screen.Split('\n').Select(l => l.Trim().Split(". ", 2)).Where(p => p.Length == 2 && int.TryParse(p[0], out _)).Select(p => p[1].Trim()).ToList();
+
+    static string Tap(AppStart app, string text)
+    {
+        var screen = app.Screen.Render();
+        var row = app.Screen.Find(text);
+        Assert.True(row > 0, $"'{text}' is not on the screen:\n{screen}");
+        return app.Screen.Execute($"tap {row}");
+    }
+
+    /// <summary>The phone opens a shared flight link; my travels follows the flight.</summary>
+    static string FollowByLink(AppStart app, string legId)
+    {
+        app.Screen.Execute($"link https://airportoperator.example/flight/?flightLegId={legId}&share=true");
+        app.Screen.Execute("tab 1");
+        return app.Screen.Execute("tab 2");
+    }
+
+    static string OpenFlight(AppStart app, string legId)
+    {
+        FollowByLink(app, legId);
+        return Tap(app, "[tap] Oslo Gardermoen -");
+    }
+
+    [Fact]
+    public void MyTravelsShowsTheEmptyTextThenTheSignedInUsersFlightsAndTheOfflineText()
+    {
+        using var app = AppStart.Start();
+        Assert.Contains("No travels yet", app.Screen.Execute("tab 2"));
+
+        app.Screen.Execute("tab 3");
+        Tap(app, "[Log in]");
+        var travels = app.Screen.Execute("tab 2");
+        Assert.Contains("DY613 Norwegian", travels);
+        Assert.Contains("Tomorrow", travels);
+
+        app.Phone.SetNetworkAccess(NetworkAccess.None);
+        Assert.Contains("No internet", app.Screen.Execute("refresh"));
+    }
+
+    [Fact]
+    public void SearchingDeparturesFromOsloAndFollowingOneAddsItToMyTravels()
+    {
+        using var app = AppStart.Start();
+        app.Screen.Execute("tab 2");
+        Tap(app, "[Add new travel]");
+        Tap(app, "[tap]");
+        Tap(app, "[Oslo Gardermoen]");
+        Tap(app, $"[tap] {DateTime.Today:dd.MM}");
+        Assert.Contains("BA763 British Airways", app.Screen.Execute($"pick {app.Screen.Find("<date>")} {DateTime.Today.AddDays(1):yyyy-MM-dd}"));
+
+        var filtered = app.Screen.Execute($"type {app.Screen.Find("{Search flight number")} london");
+        Assert.DoesNotContain("SK263", filtered);
+        Tap(app, "<item 1>");
+        Assert.Contains("Follow this flight?", app.Screen.Render());
+
+        var travels = app.Screen.Execute("answer Yes");
+        Assert.EndsWith("> TravelsPage", travels.Split('\n').First(l => l.StartsWith("stack:")).TrimEnd());
+        Assert.Contains("BA763 British Airways", travels);
+    }
+
+    [Fact]
+    public void FlightPageShowsTheStatusCardAndItsTilesOpenTheirPages()
+    {
+        using var app = AppStart.Start();
+        var flight = OpenFlight(app, LegId("BA763", 1));
+        Assert.Contains("Time until departure", flight);
+        Assert.Contains("Gate F7", flight);
+        Assert.Contains("Zone 6", flight);
+
+        Assert.Contains("> FindParkingPage", Tap(app, "[Parking]"));
+        app.Screen.Execute("back");
+        Assert.Contains("> TripPlannerSearchPage", Tap(app, "[To and from the airport]"));
+        app.Screen.Execute("back");
+        Assert.Contains("Image updated", Tap(app, "[See the webcam]"));
+        app.Screen.Execute("back");
+        Assert.Contains("Last updated", app.Screen.Execute("refresh"));
+    }
+
+    [Fact]
+    public void FlightPageShowsTheForecastAtBothAirports()
+    {
+        using var app = AppStart.Start();
+        var lines = Lines(OpenFlight(app, LegId("BA763", 1)));
+        // The airport names under the status card head the two forecasts: icon, then degrees.
+        foreach (var airport in new[] { "Oslo Gardermoen", "London Heathrow" })
+        {
+            var at = lines.FindLastIndex(l => l == airport);
+            Assert.StartsWith("<image", lines[at + 1]);
+            Assert.EndsWith("°", lines[at + 2]);
+        }
+    }
+
+    [Fact]
+    public void SharingAFlightComposesAnSmsWithItsLink()
+    {
+        using var app = AppStart.Start();
+        var legId = LegId("BA763", 1);
+        OpenFlight(app, legId);
+        Tap(app, "[Share flight]");
+        var sms = app.Phone.Log.Single(l => l.StartsWith("sms:"));
+        Assert.Contains("British Airways BA763 from Oslo Gardermoen", sms);
+        Assert.Contains($"flightLegId={legId}&share=true", sms);
+    }
+
+    [Fact]
+    public void StoppingFollowingASignedInUsersFlightRemovesItFromTheServerToo()
+    {
+        using var app = AppStart.Start();
+        app.Screen.Execute("tab 3");
+        Tap(app, "[Log in]");
+        app.Screen.Execute("tab 2");
+        Assert.Contains("No travels yet", Tap(app, "[Remove flight]"));
+        Assert.DoesNotContain("DY613", app.Screen.Execute("refresh"));
+    }
+
+    [Fact]
+    public void FollowingTheReturnFlightSearchesArrivalsFromTheOtherAirport()
+    {
+        using var app = AppStart.Start();
+        OpenFlight(app, LegId("BA763", 1));
+        var search = Tap(app, "[Add return flight]");
+        Assert.Contains("To", Lines(search));
+        Assert.Contains("{Search flight number, airline or destination}=London Heathrow", search);
+        Assert.Contains("BA762 British Airways", search);
+        Assert.DoesNotContain("BA763", search);
+    }
+
+    [Fact]
+    public void ASharedLinkFollowsTheFlight()
+    {
+        using var app = AppStart.Start();
+        var travels = FollowByLink(app, LegId("BA763", 1));
+        Assert.Contains("BA763 British Airways", travels);
+        Assert.Contains("Tomorrow", travels);
+    }
+
+    [Fact]
+    public void ASharedLinkToAnOldOrAlreadyFollowedFlightSaysWhyItIsNotFollowed()
+    {
+        using var app = AppStart.Start();
+        Assert.Contains("This flight has already departed or landed.", FollowByLink(app, LegId("BA763", -2)));
+        app.Screen.Execute("answer Ok");
+        FollowByLink(app, LegId("BA763", 1));
+        Assert.Contains("You are already following this flight.", FollowByLink(app, LegId("BA763", 1)));
+    }
+
+    [Fact]
+    public void FollowingWhileThePushServiceIsDownSavesTheFlightWithoutNotifications()
+    {
+        using var app = AppStart.Start();
+        app.Server.State.Change(d => app.Server.State.Section("push")["available"] = false);
+        var travels = FollowByLink(app, LegId("BA763", 1));
+        Assert.Contains("notifications could not be turned on", travels);
+        Assert.Contains("BA763 British Airways", travels);
+    }
+
+    [Fact]
+    public void AiSuggestionsStreamInCanBeRatedAndShowThePreviousOnesPastTheLimit()
+    {
+        var datafile = Path.GetTempFileName();
+        File.WriteAllText(datafile, """{"welnovel":{"enabled":true,"variationKey":"on"}}""");
+        Environment.SetEnvironmentVariable("OPTIMIZELY_DATAFILE", datafile);
+        try
+        {
+            using var app = AppStart.Start();
+            OpenFlight(app, LegId("SK263", 1));
+            var book = Tap(app, "[Book]");
+            Assert.Contains("A book for your trip to Bergen", book);
+            Assert.Contains("\"The Bergen Secret\"", book);
+            Assert.Contains("Thank you for your feedback!", Tap(app, "[Yes]"));
+            app.Screen.Execute("back");
+
+            string restaurant = null;
+            for (var i = 0; i < 4; i++)
+            {
+                restaurant = Tap(app, "[Restaurant]");
+                app.Screen.Execute("back");
+            }
+            Assert.Contains("You have used all your suggestions for this trip.", restaurant);
+            Assert.Contains("Bryggeloftet", restaurant);
+            Assert.Contains("Fisketorget", restaurant);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("OPTIMIZELY_DATAFILE", null);
+            File.Delete(datafile);
+        }
+    }
+}
