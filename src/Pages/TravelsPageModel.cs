@@ -111,8 +111,17 @@ public partial class TravelsPageModel : TripsBasePageModel
         _refreshTravelsTimer.Elapsed += SyncFutureTravels;
         _refreshTravelsTimer.Start();
 
-        InitData(_connectivityService.IsConnectedToInternet()).RunForget();
-        TryFollowFromLink().RunForget();
+        InitDataThenFollowFromLink().RunForget();
+    }
+
+    /// <summary>
+    /// The link is followed once the sync has stored the list: a sync still running would store its
+    /// earlier copy of the list over the followed flight.
+    /// </summary>
+    private async Task InitDataThenFollowFromLink()
+    {
+        await InitData(_connectivityService.IsConnectedToInternet());
+        await TryFollowFromLink();
     }
 
     public override void Destroy()

@@ -6,9 +6,9 @@ namespace IxdaLix.Tests;
 
 /// <summary>
 /// Flights and my travels (jobs F1–F9) on the server stand-in's daily schedule: BA763 Oslo–London
-/// 10:05, BA762 back 14:20 (London time), SK263 Oslo–Bergen 12:30 with a new time, ...; a leg's id
-/// is its flight and local date (BA763-20250601). The signed-in user follows DY613 Bergen–Oslo
-/// tomorrow on the follow-flight server.
+/// 10:05 (gate F7, check-in zone 6), BA762 back at 14:20 London time, ...; a leg's id is its flight
+/// and local date (BA763-20250601). The signed-in user follows DY613 Bergen–Oslo tomorrow on the
+/// follow-flight server. The AI suggestions for London: two books, two places to eat.
 /// </summary>
 public class FlightsTests
 {
@@ -183,10 +183,10 @@ public class FlightsTests
         try
         {
             using var app = AppStart.Start();
-            OpenFlight(app, LegId("SK263", 1));
+            OpenFlight(app, LegId("BA763", 1));
             var book = Tap(app, "[Book]");
-            Assert.Contains("A book for your trip to Bergen", book);
-            Assert.Contains("\"The Bergen Secret\"", book);
+            Assert.Contains("A book for your trip to London", book);
+            Assert.Contains("\"Mrs Dalloway\"", book);
             Assert.Contains("Thank you for your feedback!", Tap(app, "[Yes]"));
             app.Screen.Execute("back");
 
@@ -197,8 +197,8 @@ public class FlightsTests
                 app.Screen.Execute("back");
             }
             Assert.Contains("You have used all your suggestions for this trip.", restaurant);
-            Assert.Contains("Bryggeloftet", restaurant);
-            Assert.Contains("Fisketorget", restaurant);
+            Assert.Contains("Borough Market", restaurant);
+            Assert.Contains("Dishoom", restaurant);
         }
         finally
         {
