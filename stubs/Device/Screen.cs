@@ -220,7 +220,12 @@ public sealed partial class Screen
             case "link":
                 if (!Uri.TryCreate(rest, UriKind.Absolute, out var uri)) return "link needs an absolute address";
                 if (Application.Current == null) return "no app is running";
+                // The link comes from another app (a message, the browser): the app goes to the
+                // background, gets the link and comes back to the front.
+                var linked = _window as IWindow;
+                linked?.Stopped();
                 Application.Current.SendOnAppLinkRequestReceived(uri);
+                linked?.Resumed();
                 return null;
         }
         if (_window == null) return "no window is attached";

@@ -12,6 +12,8 @@
 //        ("signin"."accessTokenSeconds", default 3600). Errors: 400 {"error":"invalid_grant"}.
 //   GET  /{id.login.example|id.airportoperator.example}/{tenant}/{policy}/openid/v2.0/userinfo
 //        (bearer access token): the user's claims from "profile"."user"; 401 without a valid token.
+//   POST /_test/signin/forge-state {"state": "..."}: only a test's own call; the next authorize
+//        redirect carries that state instead of the one it was given (a forged redirect).
 // Other stand-ins call SignIn.UserOf(state, request) for the user a bearer token stands for.
 // State: "signin"."codes" and "signin"."tokens" (issued, kept in memory), expiry by the server clock.
 using System.Security.Cryptography;
@@ -33,6 +35,11 @@ public static class SignIn
         app.MapPost("/id.login.example/{tenant}/{policy}/oauth2/v2.0/token", async (HttpRequest request) => Token(state, await request.ReadFormAsync()));
         foreach (var host in UserInfoHosts)
             app.MapGet($"/{host}/{{tenant}}/{{policy}}/openid/v2.0/userinfo", (HttpRequest request) => UserInfo(state, request));
+        app.MapPost("/_test/signin/forge-state", (JsonObject body) =>
+        {
+            state.Change(_ => Section(state)["forgeState"] = (string)body?["state"]);
+            return Results.Ok();
+        });
         return app;
     }
 
@@ -66,11 +73,13 @@ public static class SignIn
         var redirectUri = query["redirect_uri"].ToString();
         if (!Uri.TryCreate(redirectUri, UriKind.Absolute, out _))
             return StubServer.Error(StatusCodes.Status400BadRequest, "redirect_uri: an absolute address is required");
-        var stateParameter = Uri.EscapeDataString(query["state"].ToString());
         var policy = query["p"].ToString();
 
         return state.Change(_ =>
         {
+            var forged = (string)Section(state)["forgeState"];
+            Section(state)["forgeState"] = null;
+            var stateParameter = Uri.EscapeDataString(forged ?? query["state"].ToString());
             var user = User(state);
             if (user is null)
                 return Results.Redirect($"{redirectUri}?error=access_denied&error_description={Uri.EscapeDataString("the user does not exist")}&state={stateParameter}");
@@ -90,6 +99,7 @@ public static class SignIn
             {
                 ["code"] = code,
                 ["user"] = (string)user["sub"],
+                ["policy"] = policy,
                 ["redirectUri"] = redirectUri,
                 ["codeChallenge"] = query["code_challenge"].ToString(),
                 ["expires"] = state.Now.AddMinutes(5).ToUnixTimeSeconds(),
