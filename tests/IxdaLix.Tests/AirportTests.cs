@@ -1,6 +1,7 @@
 using System.Text.Json.Nodes;
 using IxdaLix.Host;
 using Xunit;
+using static IxdaLix.Tests.Ui;
 
 namespace IxdaLix.Tests;
 
@@ -11,13 +12,6 @@ namespace IxdaLix.Tests;
 /// </summary>
 public class AirportTests
 {
-    static string Tap(AppStart app, string text)
-    {
-        var screen = app.Screen.Render();
-        var row = app.Screen.Find(text);
-        Assert.True(row > 0, $"'{text}' is not on the screen:\n{screen}");
-        return app.Screen.Execute($"tap {row}");
-    }
 
     static string Type(AppStart app, string field, string text)
     {

@@ -1,6 +1,7 @@
 using IxdaLix.Host;
 using Microsoft.Maui.Networking;
 using Xunit;
+using static IxdaLix.Tests.Ui;
 
 namespace IxdaLix.Tests;
 
@@ -19,13 +20,6 @@ public class FlightsTests
     static List<string> Lines(string screen) =>
         screen.Split('\n').Select(l => l.Trim().Split(". ", 2)).Where(p => p.Length == 2 && int.TryParse(p[0], out _)).Select(p => p[1].Trim()).ToList();
 
-    static string Tap(AppStart app, string text)
-    {
-        var screen = app.Screen.Render();
-        var row = app.Screen.Find(text);
-        Assert.True(row > 0, $"'{text}' is not on the screen:\n{screen}");
-        return app.Screen.Execute($"tap {row}");
-    }
 
     /// <summary>The phone opens a shared flight link; my travels follows the flight.</summary>
     static string FollowByLink(AppStart app, string legId)

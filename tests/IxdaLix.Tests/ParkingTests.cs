@@ -1,6 +1,7 @@
 using System.Net.Http.Json;
 using IxdaLix.Host;
 using Xunit;
+using static IxdaLix.Tests.Ui;
 
 namespace IxdaLix.Tests;
 
@@ -13,13 +14,6 @@ namespace IxdaLix.Tests;
 /// </summary>
 public class ParkingTests
 {
-    static string Tap(AppStart app, string text, int nth = 0)
-    {
-        var screen = app.Screen.Render();
-        var row = app.Screen.Find(text);
-        Assert.True(row > 0, $"'{text}' is not on the screen:\n{screen}");
-        return app.Screen.Execute($"tap {row + nth}");
-    }
 
     /// <summary>Types into the entry under the label (the row that is just the label).</summary>
     static string Type(AppStart app, string label, string text)

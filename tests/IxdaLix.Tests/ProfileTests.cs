@@ -2,6 +2,7 @@ using System.Net.Http.Json;
 using System.Text.Json.Nodes;
 using IxdaLix.Host;
 using Xunit;
+using static IxdaLix.Tests.Ui;
 
 namespace IxdaLix.Tests;
 
@@ -13,13 +14,6 @@ namespace IxdaLix.Tests;
 /// </summary>
 public class ProfileTests
 {
-    static string Tap(AppStart app, string text)
-    {
-        var screen = app.Screen.Render();
-        var row = app.Screen.Find(text);
-        Assert.True(row > 0, $"'{text}' is not on the screen:\n{screen}");
-        return app.Screen.Execute($"tap {row}");
-    }
 
     /// <summary>Types into the entry on the row after the label.</summary>
     static string Type(AppStart app, string label, string text)

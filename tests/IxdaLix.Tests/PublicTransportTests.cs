@@ -1,5 +1,6 @@
 using IxdaLix.Host;
 using Xunit;
+using static IxdaLix.Tests.Ui;
 
 namespace IxdaLix.Tests;
 
@@ -10,12 +11,6 @@ namespace IxdaLix.Tests;
 /// </summary>
 public class PublicTransportTests
 {
-    static string Tap(AppStart app, string text)
-    {
-        var row = app.Screen.Find(text);
-        Assert.True(row > 0, $"'{text}' is not on the screen:\n{app.Screen.Render()}");
-        return app.Screen.Execute($"tap {row}");
-    }
 
     /// <summary>Opens the trip planner from the airport tile and types a stop.</summary>
     static string SearchStop(AppStart app, string text)
