@@ -2,7 +2,7 @@ using IxdaLix.Host;
 
 // The host example: `dotnet run --project host [-- --api URL] [-- --data FILE]`, then commands on
 // standard input (tap N, type N TEXT, pick N VALUE, back, tab N, answer TEXT, refresh N, link URL,
-// wait S, quit).
+// network on|off, wait S, quit).
 string api = null, data = null;
 for (var i = 0; i < args.Length - 1; i++)
 {

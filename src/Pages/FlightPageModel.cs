@@ -1073,7 +1073,7 @@ public partial class FlightPageModel : TripsBasePageModel
         var depAlrevelAirport = _alrevelAirportsService.Airport(departureIata);
         if (depAlrevelAirport is not null)
         {
-            depForecast = await _weatherService.GetCachedForecastedForAlrevelAirport(Travel.Flight.Departure.FlightDepartureDateLocal.Value, depAlrevelAirport);
+            depForecast = await _weatherService.GetCachedForecastedForAlrevelAirport(Travel.Flight.Departure.FlightDepartureDate.Value, depAlrevelAirport);
         }
         else
         {
@@ -1081,7 +1081,7 @@ public partial class FlightPageModel : TripsBasePageModel
             if (depInternationalAirport is not null)
             {
                 // The coordinates are passed last-first, in the order this weather call expects.
-                depForecast = await _weatherService.GetCachedForecastedForInternationalAirport(Travel.Flight.Departure.FlightDepartureDateLocal.Value, depInternationalAirport.Location.Coordinates.Last(), depInternationalAirport.Location.Coordinates.First(), Travel.Flight.Departure?.AirportIata);
+                depForecast = await _weatherService.GetCachedForecastedForInternationalAirport(Travel.Flight.Departure.FlightDepartureDate.Value, depInternationalAirport.Location.Coordinates.Last(), depInternationalAirport.Location.Coordinates.First(), Travel.Flight.Departure?.AirportIata);
             }
         }
 
@@ -1098,14 +1098,14 @@ public partial class FlightPageModel : TripsBasePageModel
         var arrAlrevelAirport = _alrevelAirportsService.Airport(arrivalIata);
         if (arrAlrevelAirport is not null)
         {
-            arrForecast = await _weatherService.GetCachedForecastedForAlrevelAirport(Travel.Flight.Arrival.FlightArrivalDateLocal.Value, arrAlrevelAirport);
+            arrForecast = await _weatherService.GetCachedForecastedForAlrevelAirport(Travel.Flight.Arrival.FlightArrivalDate.Value, arrAlrevelAirport);
         }
         else
         {
             var arrInteranatinalAirport = await _airportService.GetInternationalAirport(Travel.Flight.Arrival?.AirportIata);
             if (arrInteranatinalAirport is not null)
             {
-                arrForecast = await _weatherService.GetCachedForecastedForInternationalAirport(Travel.Flight.Arrival.FlightArrivalDateLocal.Value, arrInteranatinalAirport.Location.Coordinates.Last(), arrInteranatinalAirport.Location.Coordinates.First(), Travel.Flight.Arrival?.AirportIata);
+                arrForecast = await _weatherService.GetCachedForecastedForInternationalAirport(Travel.Flight.Arrival.FlightArrivalDate.Value, arrInteranatinalAirport.Location.Coordinates.Last(), arrInteranatinalAirport.Location.Coordinates.First(), Travel.Flight.Arrival?.AirportIata);
             }
         }
 
@@ -1327,7 +1327,7 @@ public partial class FlightPageModel : TripsBasePageModel
                 NavParamKey.FindParkingFromFlight, new FindParkingPageModel.FindParkingPageModelDTO
                 {
                     Iata = IsContextDeparture ? Travel.Flight.Departure?.AirportIata : Travel.Flight.Arrival?.AirportIata,
-                    DepDate = IsContextDeparture ? Travel.Flight.Departure.FlightDepartureDate :Travel.Flight.Arrival.FlightArrivalDate
+                    DepDate = IsContextDeparture ? Travel.Flight.Departure.FlightDepartureDateLocal :Travel.Flight.Arrival.FlightArrivalDateLocal
                 }
             },
             { NavParamKey.ParkingStatus, parkingStatus }

@@ -72,7 +72,10 @@ public partial class MyProfilePageModel : BaseContentPageModel
         try
         {
             var profile = await _profileCore.FetchProfile();
-            UserProfile = profile;
+            // The setter would keep the old profile: UserProfile.Equals leaves out the plates and
+            // the home airport and ignores letter case.
+            _userProfile = profile;
+            OnPropertyChanged(string.Empty);
             RegistrationNumbers = string.Join(", ", (profile?.VehicleRegistrationPlates ?? string.Empty)
                 .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
             Airport = AirportName(profile?.HomeIata);

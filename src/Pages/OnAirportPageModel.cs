@@ -597,6 +597,8 @@ namespace IxdaLix.Pages
                     await NavigateToAsync(PageName.FindParkingPage ?? string.Empty, pageParametr);
                     break;
                 case BrickType.StorePreOrder:
+                    // Only the browser opens, so the next PageAppearing still reloads.
+                    fromServicePages = false;
                     TrackEventSerices("StorePreOrder(Browser)");
                     await OpenAirportStorePreOrderWebsite(selectedAirportIata);
                     break;

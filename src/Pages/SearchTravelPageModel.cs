@@ -46,6 +46,7 @@ public partial class SearchTravelPageModel : TripsBasePageModel
 
     private AlrevelAirport _selectedAirport;
     private List<SearchTravelViewModel> _flights = new();
+    private Dictionary<SearchTravelViewModel, string> _compactNames = new();
     private bool _initialized;
 
     [ObservableProperty]
@@ -218,8 +219,9 @@ public partial class SearchTravelPageModel : TripsBasePageModel
         }
 
         var context = IsContextDeparture ? TravelContext.Departure : TravelContext.pickup;
-        _flights = result.Flights
-            .Select(flight => new SearchTravelViewModel(flight, context))
+        _compactNames = result.Flights.ToDictionary(flight => new SearchTravelViewModel(flight, context),
+            flight => (IsContextDeparture ? flight.ArrivalMetadata : flight.DepartureMetadata)?.NameCompact);
+        _flights = _compactNames.Keys
             .OrderBy(flight => flight.UtcScopedDateTime)
             .ToList();
         ShowFlights();
@@ -228,7 +230,7 @@ public partial class SearchTravelPageModel : TripsBasePageModel
 
     /// <summary>
     /// Every word of the filter must be found in the flight number and airline, the airport's
-    /// name or its code.
+    /// name, its compact name or its code.
     /// </summary>
     private void ShowFlights()
     {
@@ -236,6 +238,7 @@ public partial class SearchTravelPageModel : TripsBasePageModel
         FlightsResult = _flights
             .Where(flight => words.All(word => flight.FlightIdAirline.ContainsStrNorm(word)
                                                || flight.Airport.ContainsStrNorm(word)
+                                               || _compactNames.GetValueOrDefault(flight).ContainsStrNorm(word)
                                                || flight.SearchIata.ContainsStrNorm(word)))
             .ToList();
 

@@ -130,8 +130,11 @@ public partial class TripPlannerSearchPage : BaseContentPage
         if (args.PropertyName != VisualElement.IsVisibleProperty.PropertyName)
             return;
 
-        // The top overlay follows the date picker area's visibility.
+        // The top overlay follows the date picker area's visibility; the area itself shows again
+        // whenever it becomes visible, also after leaving the page faded it out.
         ShowTopOverlay = (sender as Grid).IsVisible;
+        if (selectDateGrid.IsVisible)
+            ShowSelectDateGrid();
     }
 
     private void CollectionView_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -307,6 +307,8 @@ namespace IxdaLix.Pages
             AppCenterAnalytics.TrackEventTripPlanner("StationSelected", stop.Label);
             selectedStop = stop;
             editingStop = false;
+            // Set before the edit modes end, so the page opens the date panel instead of closing the To entry.
+            DateSelectMode = true;
             FromIsInEditMode = false;
             ToIsInEditMode = false;
             SetUserPlace(stop.Label);
@@ -328,7 +330,6 @@ namespace IxdaLix.Pages
             Settings.LastUsedStationsEnTur = lastUsed;
             SetLastUsedStations(lastUsed);
 
-            DateSelectMode = true;
             IsBusy = true;
             await LoadNextDepartures();
             IsBusy = false;

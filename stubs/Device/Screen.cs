@@ -1,5 +1,5 @@
 // Stand-in for the phone: the text screen with touch. It reads commands (tap, type, pick, back,
-// tab, answer, refresh, link, wait, quit), acts on the app's window as a finger would, runs the
+// tab, answer, refresh, link, network, wait, quit), acts on the app's window as a finger would, runs the
 // queued work until the app is idle and prints the screen (see ScreenPrint.cs).
 using System.Globalization;
 using System.Reflection;
@@ -17,7 +17,7 @@ public sealed partial class Screen
     /// <summary>A hung await does not hang the screen longer than this.</summary>
     static readonly TimeSpan Cap = TimeSpan.FromSeconds(15);
 
-    const string Help = "commands: tap N | type N TEXT | pick N VALUE | back | tab N | answer TEXT | refresh [N] | link URL | wait S | quit";
+    const string Help = "commands: tap N | type N TEXT | pick N VALUE | back | tab N | answer TEXT | refresh [N] | link URL | network on|off | wait S | quit";
 
     readonly Phone _phone;
     readonly WebPages _web;
@@ -226,6 +226,11 @@ public sealed partial class Screen
                 linked?.Stopped();
                 Application.Current.SendOnAppLinkRequestReceived(uri);
                 linked?.Resumed();
+                return null;
+            case "network":
+                // As airplane mode does: the phone's network state changes and the app is told.
+                if (rest is not ("on" or "off")) return "network needs on or off";
+                _phone.SetNetworkAccess(rest == "on" ? NetworkAccess.Internet : NetworkAccess.None);
                 return null;
         }
         if (_window == null) return "no window is attached";

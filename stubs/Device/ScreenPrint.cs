@@ -139,7 +139,8 @@ public sealed partial class Screen
 
     void Walk(Element element, int depth, Row parent)
     {
-        if (element is VisualElement { IsVisible: false })
+        // A fully transparent element can't be seen on a phone either.
+        if (element is VisualElement { IsVisible: false } or VisualElement { Opacity: <= 0 })
         {
             // A picker the app opens shows its choices over the page, as the phone's picker dialog
             // does, even where the picker itself is hidden.
@@ -293,7 +294,7 @@ public sealed partial class Screen
         var texts = new List<string>();
         void Collect(Element e)
         {
-            if (texts.Count >= 4 || e is VisualElement { IsVisible: false }) return;
+            if (texts.Count >= 4 || e is VisualElement { IsVisible: false } or VisualElement { Opacity: <= 0 }) return;
             switch (e)
             {
                 case Label l: texts.Add(LabelText(l)); return;

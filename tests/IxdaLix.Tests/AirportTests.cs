@@ -196,5 +196,8 @@ public class AirportTests
         using var app = AppStart.Start();
         Tap(app, "[tap] Click and collect");
         Assert.True(Opened(app, "open: https://shop.airports.example/osl/preorder"));
+        // The browser opened outside the app, so the next airport chosen is loaded.
+        Tap(app, "[Oslo Gardermoen]");
+        Assert.Contains("[Stavanger Sola]", Tap(app, "[Stavanger Sola]"));
     }
 }

@@ -1,5 +1,5 @@
+using System.Text.Json.Nodes;
 using IxdaLix.Host;
-using Microsoft.Maui.Networking;
 using Xunit;
 using static IxdaLix.Tests.Ui;
 
@@ -47,7 +47,7 @@ public class FlightsTests
         Assert.Contains("DY613 Norwegian", travels);
         Assert.Contains("Tomorrow", travels);
 
-        app.Phone.SetNetworkAccess(NetworkAccess.None);
+        app.Screen.Execute("network off");
         Assert.Contains("No internet", app.Screen.Execute("refresh"));
     }
 
@@ -81,12 +81,21 @@ public class FlightsTests
         Assert.Contains("Gate F7", flight);
         Assert.Contains("Zone 6", flight);
 
-        Assert.Contains("> FindParkingPage", Tap(app, "[Parking]"));
+        var parking = Tap(app, "[Parking]");
+        Assert.Contains("> FindParkingPage", parking);
+        // Two hours either side of the 10:05 departure, in the airport's time.
+        Assert.Contains("08:30", parking);
+        Assert.Contains("12:30", parking);
         app.Screen.Execute("back");
         Assert.Contains("> TripPlannerSearchPage", Tap(app, "[To and from the airport]"));
         app.Screen.Execute("back");
         Assert.Contains("Image updated", Tap(app, "[See the webcam]"));
         app.Screen.Execute("back");
+        // A place added to the trip comes back to the flight with the page's back button.
+        Tap(app, "[Food and drink]");
+        Tap(app, "[tap] Add to my trip");
+        app.Screen.Execute("answer OK");
+        Assert.Contains("[Fjord Café]", Tap(app, "[‹]"));
         Assert.Contains("Last updated", app.Screen.Execute("refresh"));
     }
 
@@ -94,6 +103,11 @@ public class FlightsTests
     public void FlightPageShowsTheForecastAtBothAirports()
     {
         using var app = AppStart.Start();
+        // Oslo's forecast has each hour's UTC hour as its temperature, so the degrees tell which hour was picked.
+        var now = DateTimeOffset.UtcNow;
+        app.Server.State.Clock = () => now;
+        app.Server.State.Change(_ => app.Server.State.Section("weather")["stations"][0]["series"] = new JsonArray(Enumerable.Range(0, 24)
+            .Select(h => (JsonNode)new JsonObject { ["offsetHours"] = h, ["temperature"] = (double)((now.Hour + h) % 24) }).ToArray()));
         var lines = Lines(OpenFlight(app, LegId("BA763", 1)));
         // The airport names under the status card head the two forecasts: icon, then degrees.
         foreach (var airport in new[] { "Oslo Gardermoen", "London Heathrow" })
@@ -102,6 +116,9 @@ public class FlightsTests
             Assert.StartsWith("<image", lines[at + 1]);
             Assert.EndsWith("°", lines[at + 2]);
         }
+        var oslo = TimeZoneInfo.FindSystemTimeZoneById("Europe/Oslo");
+        var departure = TimeZoneInfo.ConvertTimeToUtc(TimeZoneInfo.ConvertTime(now, oslo).Date.AddDays(1).Add(new TimeSpan(10, 5, 0)), oslo);
+        Assert.Equal($"{departure.AddMinutes(30).Hour}°", lines[lines.FindLastIndex(l => l == "Oslo Gardermoen") + 2]);
     }
 
     [Fact]
@@ -131,10 +148,12 @@ public class FlightsTests
     public void FollowingTheReturnFlightSearchesArrivalsFromTheOtherAirport()
     {
         using var app = AppStart.Start();
+        // The compact name the search is filled with has a word the airport's name lacks.
+        app.Server.State.Change(_ => app.Server.State.Section("flights")["airports"].AsArray().Single(a => (string)a["iata"] == "LHR")["nameCompact"] = "Heathrow Airport");
         OpenFlight(app, LegId("BA763", 1));
         var search = Tap(app, "[Add return flight]");
         Assert.Contains("To", Lines(search));
-        Assert.Contains("{Search flight number, airline or destination}=London Heathrow", search);
+        Assert.Contains("{Search flight number, airline or destination}=Heathrow Airport", search);
         Assert.Contains("BA762 British Airways", search);
         Assert.DoesNotContain("BA763", search);
     }

@@ -123,6 +123,8 @@ public class ProfileTests
 
         Assert.Equal("AB 987", Data(app, "profile", p => string.Join(",", p["user"]["vehicleRegistrationPlates"].AsArray())));
         Assert.Contains("AB 987", app.Screen.Execute("tap 1"));
+        // Opened again from the same overview, the vehicle page gets the saved plates.
+        Assert.DoesNotContain("EL12345", app.Screen.Execute($"tap {app.Screen.Find("AB 987") + 1}"));
     }
 
     [Fact]

@@ -113,6 +113,11 @@ public class PublicTransportTests
         Assert.Contains("1 stops", screen);
         // Not opened for a flight: nothing to save the trip to.
         Assert.DoesNotContain("Save trip", screen);
+
+        // Back on the search, a stop chosen again opens the date choice again.
+        app.Screen.Execute("back");
+        Tap(app, "[✕]");
+        Assert.Contains("[Search]", Tap(app, "[tap] Oslo S, Oslo"));
     }
 
     [Fact]
@@ -120,32 +125,38 @@ public class PublicTransportTests
     {
         using var app = AppStart.Start();
         app.Screen.Render();
-        // Follow a flight from Oslo and open it.
+        // Follow tomorrow's flight arriving in Oslo from Trondheim and open it.
         app.Screen.Execute("tab 2");
         Tap(app, "[Add new travel]");
+        Tap(app, "[Arrivals]");
         Tap(app, "[tap]");
         Tap(app, "[Oslo Gardermoen]");
-        Tap(app, "SK4035");
+        Tap(app, $"[tap] {DateTime.Today:dd.MM}");
+        app.Screen.Execute($"pick {app.Screen.Find("<date>")} {DateTime.Today.AddDays(1):yyyy-MM-dd}");
+        Tap(app, "DY750");
         app.Screen.Execute("answer Yes");
-        Tap(app, "SK4035");
+        Tap(app, "DY750");
 
+        // From the airport: the stop is typed in To (the row after the airport's From entry and
+        // its clear button and the To label), stays there when chosen, and the date choice opens.
         Tap(app, "[To and from the airport]");
-        app.Screen.Execute($"type {app.Screen.Find("{}=")} oslo s");
-        Tap(app, "Oslo S, Oslo");
+        app.Screen.Execute($"type {app.Screen.Find("{}=Oslo lufthavn") + 3} oslo s");
+        var screen = Tap(app, "Oslo S, Oslo");
+        Assert.Contains("{}=Oslo S, Oslo", screen);
         Tap(app, "[Search]");
         app.Screen.Execute($"tap {app.Screen.Find("19 min")}");
         Tap(app, "[Save trip]");
-        var screen = app.Screen.Execute("answer OK");
+        screen = app.Screen.Execute("answer OK");
 
         Assert.Contains("page: FlightPage", screen);
-        Assert.Contains("[Oslo S - Oslo lufthavn]", screen);
+        Assert.Contains("[Oslo lufthavn - Oslo S]", screen);
 
-        screen = Tap(app, "[Oslo S - Oslo lufthavn]");
+        screen = Tap(app, "[Oslo lufthavn - Oslo S]");
         Assert.Contains("[Remove trip]", screen);
         Tap(app, "[Remove trip]");
         screen = app.Screen.Execute("answer OK");
         Assert.Contains("page: FlightPage", screen);
-        Assert.DoesNotContain("[Oslo S - Oslo lufthavn]", screen);
+        Assert.DoesNotContain("[Oslo lufthavn - Oslo S]", screen);
     }
 
     [Fact]

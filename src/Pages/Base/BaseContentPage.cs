@@ -83,11 +83,12 @@ namespace IxdaLix.Pages.Base
         }
 
         /// <summary>
-        /// The back button goes back through the page model, as the phone's back button does.
+        /// The back button runs the page's close command, which may carry a result back; without
+        /// one it goes back through the page model, as the phone's back button does.
         /// </summary>
         private void OnBackClicked(object sender, EventArgs e)
         {
-            if ((BindingContext as BaseContentPageModel)?.GoBackCommand is { } goBack && goBack.CanExecute(null))
+            if ((CloseCommand ?? (BindingContext as BaseContentPageModel)?.GoBackCommand) is { } goBack && goBack.CanExecute(null))
                 goBack.Execute(null);
             else
                 SendBackButtonPressed();
