@@ -10,10 +10,10 @@
 //   DELETE /cards/{id}    removes a saved card (404 if the user has none with that id).
 //   GET /pay.airportoperator.example/terminal/{transactionId}: answers at once with a redirect to
 //                         the transaction's ReturnUrl with transactionId and status=Cancel (unpaid),
-//                         unless data.json's "cards": { "pay": true } is set, which only a test's own
-//                         call does (POST /_test/card-terminal/pay with {"pay": true|false}); then
-//                         status=Paid, and the card taken is "cards"."newCard".
-// 401 without a valid token. Data: data.json's "cards" section ("saved", "newCard", "pay");
+//                         unless a test's own call has set it to pay (POST /_test/card-terminal/pay
+//                         with {"pay": true|false}; kept in this stand-in's memory, so no data file
+//                         can set it); then status=Paid, and the card taken is "cards"."newCard".
+// 401 without a valid token. Data: data.json's "cards" section ("saved", "newCard");
 // transactions are kept in "cards"."transactions".
 using System.Text.Json.Nodes;
 
@@ -30,10 +30,11 @@ public static class Cards
         app.MapPost(Api + "/cards", (HttpRequest request, JsonObject body) => WithUser(state, request, user => Open(state, user, body)));
         app.MapPost(Api + "/cards/status", (HttpRequest request, JsonObject body) => WithUser(state, request, user => Status(state, user, body)));
         app.MapDelete(Api + "/cards/{id}", (HttpRequest request, string id) => WithUser(state, request, _ => Delete(state, id)));
-        app.MapGet("/pay.airportoperator.example/terminal/{transactionId}", (string transactionId) => Pay(state, transactionId));
+        var pay = false;
+        app.MapGet("/pay.airportoperator.example/terminal/{transactionId}", (string transactionId) => Pay(state, transactionId, pay));
         app.MapPost("/_test/card-terminal/pay", (JsonObject body) =>
         {
-            state.Change(_ => state.Section("cards")["pay"] = (bool?)body?["pay"] ?? true);
+            pay = (bool?)body?["pay"] ?? true;
             return Results.Ok();
         });
         return app;
@@ -106,12 +107,11 @@ public static class Cards
         return Results.NoContent();
     }
 
-    static IResult Pay(State state, string transactionId) => state.Change(_ =>
+    static IResult Pay(State state, string transactionId, bool paid) => state.Change(_ =>
     {
         var transaction = Transactions(state).OfType<JsonObject>().FirstOrDefault(t => (string)t["transactionId"] == transactionId);
         if (transaction is null || (string)transaction["status"] != "pending")
             return Results.Content("<!doctype html><title>Card terminal</title><p>This transaction is not open.</p>", "text/html; charset=utf-8", null, StatusCodes.Status404NotFound);
-        var paid = (bool?)state.Section("cards")["pay"] == true;
         transaction["status"] = paid ? "paid" : "cancelled";
         return Results.Redirect($"{(string)transaction["returnUrl"]}?transactionId={transactionId}&status={(paid ? "Paid" : "Cancel")}");
     });

@@ -6,7 +6,8 @@
 // time range and the number of departures; a trip: each end's place id or coordinates, the date and
 // time, arriveBy and numTripPatterns) and answers {"data": ...} in the shape those queries ask for,
 // computed from data.json's "entur" lines and timetables (see there). Trips ride one line between
-// the two stops, with a walk to or from the nearest stop for an end given by coordinates. Any other
+// the two stops (none where no line joins them), with a walk to or from the nearest stop for an end
+// given by coordinates; "arrive by" keeps the trips whose expected arrival is in time. Any other
 // query answers {"errors": [...]} as GraphQL does. The stop search finds places whose name or label
 // holds the text (names starting with it first), as GeoJSON features.
 using System.Globalization;
@@ -162,7 +163,7 @@ public static class Entur
         if (place.Success)
         {
             var id = Unescape(place.Groups[1].Value);
-            var stop = data.Places.FirstOrDefault(p => p.Id == id && IsOnALine(data, p))
+            var stop = data.Places.FirstOrDefault(p => p.Id == id)
                        ?? throw new FormatException($"{name}: no stop place {id}");
             return new End(stop, stop.Lat, stop.Lon, stop.Name, false);
         }
@@ -199,7 +200,7 @@ public static class Entur
                 .Where(r => r.Board >= 0 && r.Alight > r.Board)
                 .Select(r => (r.run, r.Board, r.Alight,
                     Start: r.run.Calls[r.Board].Aimed.AddMinutes(-walkBefore),
-                    End: r.run.Calls[r.Alight].Aimed.AddMinutes(walkAfter)))
+                    End: r.run.Calls[r.Alight].Aimed.AddMinutes(r.run.Line.Delay + walkAfter)))
                 .ToList();
         var chosen = arriveBy
             ? rides.Where(r => r.End <= when).OrderByDescending(r => r.End).Take(count).OrderBy(r => r.Start).ToList()

@@ -1,9 +1,9 @@
 // Small working replacement for the payment terminal the parking API sends the app to
 // (https://pay.parking.example/terminal/{transactionId}), a plain billing stand-in: the parking API
 // registers each payment here (Parking.cs), and the terminal page answers at once with a redirect
-// to the app's return address. It answers unpaid (status=Cancel) unless data.json's
-// "parkingPayment": { "pay": true } is set, which only a test's own call does:
-// POST /_test/parking-payment/pay with {"pay": true|false}. A paid redirect carries the query the
+// to the app's return address. It answers unpaid (status=Cancel) unless a test's own call has set
+// it to pay (POST /_test/parking-payment/pay with {"pay": true|false}); the flag is kept in this
+// stand-in's memory, so no data file can set it. A paid redirect carries the query the
 // parking API's confirmation checks (apiKey, carPark, created, hash, reference, status=Paid) and
 // pays with the saved card the app chose ("cards"."saved", Cards.cs) or else "parkingPayment"'s card.
 using System.Globalization;
@@ -17,10 +17,11 @@ public static class ParkingPayment
 
     public static IEndpointRouteBuilder MapParkingPayment(this IEndpointRouteBuilder app, State state)
     {
-        app.MapGet("/pay.parking.example/terminal/{transactionId}", (string transactionId) => Pay(state, transactionId));
+        var pay = false;
+        app.MapGet("/pay.parking.example/terminal/{transactionId}", (string transactionId) => Pay(state, transactionId, pay));
         app.MapPost("/_test/parking-payment/pay", (JsonObject body) =>
         {
-            state.Change(_ => state.Section("parkingPayment")["pay"] = (bool?)body?["pay"] ?? true);
+            pay = (bool?)body?["pay"] ?? true;
             return Results.Ok();
         });
         return app;
@@ -58,7 +59,7 @@ public static class ParkingPayment
         return payment;
     }
 
-    static IResult Pay(State state, string transactionId) => state.Change(_ =>
+    static IResult Pay(State state, string transactionId, bool pay) => state.Change(_ =>
     {
         var payment = Payments(state).FirstOrDefault(p => (string)p["transactionId"] == transactionId);
         if (payment is null || (string)payment["status"] != "pending")
@@ -67,7 +68,7 @@ public static class ParkingPayment
         var section = state.Section("parkingPayment");
         var reference = Uri.EscapeDataString((string)payment["reference"]);
         var returnUrl = (string)payment["returnUrl"];
-        if ((bool?)section["pay"] != true)
+        if (!pay)
         {
             payment["status"] = "cancelled";
             return Results.Redirect($"{returnUrl}?reference={reference}&status=Cancel");
