@@ -87,7 +87,10 @@ namespace IxdaLix.Services
             if (oauth)
             {
                 var loginService = ContainerLocator.Container.Resolve<ILoginService>();
-                await loginService.UpdateTokensIfExpired();
+                // Only a signed-in account has tokens to refresh; without one the refresh would log
+                // out, and the airport overview would fall back to the nearest airport.
+                if (loginService.GetAccessToken() != null)
+                    await loginService.UpdateTokensIfExpired();
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", loginService.GetAccessToken());
             }
 
