@@ -128,6 +128,9 @@ public sealed partial class Screen
             ? new[] { element }
             : ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>().SelectMany(OpenPickers);
 
+    /// <summary>Not seen on a phone: hidden, or fully transparent.</summary>
+    static bool Hidden(Element element) => element is VisualElement { IsVisible: false } or VisualElement { Opacity: <= 0 };
+
     static string OneLine(string text) => Regex.Replace(text ?? "", @"\s*\r?\n\s*", " / ").Trim();
 
     Row Add(int depth, Row parent, string text, object target, Func<string> tap = null)
@@ -139,8 +142,7 @@ public sealed partial class Screen
 
     void Walk(Element element, int depth, Row parent)
     {
-        // A fully transparent element can't be seen on a phone either.
-        if (element is VisualElement { IsVisible: false } or VisualElement { Opacity: <= 0 })
+        if (Hidden(element))
         {
             // A picker the app opens shows its choices over the page, as the phone's picker dialog
             // does, even where the picker itself is hidden.
@@ -294,7 +296,7 @@ public sealed partial class Screen
         var texts = new List<string>();
         void Collect(Element e)
         {
-            if (texts.Count >= 4 || e is VisualElement { IsVisible: false } or VisualElement { Opacity: <= 0 }) return;
+            if (texts.Count >= 4 || Hidden(e)) return;
             switch (e)
             {
                 case Label l: texts.Add(LabelText(l)); return;
