@@ -293,9 +293,9 @@ public partial class FacilitiesPageModel : BaseContentPageModel
         // Reapplies the previously chosen location and filters to the newly built list.
         FilterFacilities(facilityLocation);
         facilitiesForFlight = facilityDto.FacilitiesForFlight;
-        // FromFlightCard needs a non-empty list. ShowAddFacilityFlight is true for any non-null
-        // list, even an empty one.
-        FromFlightCard = facilitiesForFlight.OrEmptyIfNull().Any();
+        // Any given list, even an empty one, means the page was opened from the flight card;
+        // the overview passes none.
+        FromFlightCard = facilitiesForFlight != null;
         ShowAddFacilityFlight = facilitiesForFlight != null || FromFlightCard;
         CheckFacilitesFromFlight();
         IsBusy = IsRefreshing = false;

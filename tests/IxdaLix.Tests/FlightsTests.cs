@@ -91,6 +91,13 @@ public class FlightsTests
         app.Screen.Execute("back");
         Assert.Contains("Image updated", Tap(app, "[See the webcam]"));
         app.Screen.Execute("back");
+        // A place added on its details page is marked on the list, though the flight had no favourites yet.
+        Tap(app, "[Shopping]");
+        Tap(app, "[tap] Read more");
+        Tap(app, "[Add to my trip]");
+        app.Screen.Execute("answer OK");
+        Assert.Contains("[tap] Remove from my trip", Tap(app, "[‹]"));
+        Tap(app, "[‹]");
         // A place added to the trip comes back to the flight with the page's back button.
         Tap(app, "[Food and drink]");
         Tap(app, "[tap] Add to my trip");
