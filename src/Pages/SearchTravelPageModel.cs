@@ -46,7 +46,6 @@ public partial class SearchTravelPageModel : TripsBasePageModel
 
     private AlrevelAirport _selectedAirport;
     private List<SearchTravelViewModel> _flights = new();
-    private Dictionary<SearchTravelViewModel, string> _compactNames = new();
     private bool _initialized;
 
     [ObservableProperty]
@@ -219,9 +218,8 @@ public partial class SearchTravelPageModel : TripsBasePageModel
         }
 
         var context = IsContextDeparture ? TravelContext.Departure : TravelContext.pickup;
-        _compactNames = result.Flights.ToDictionary(flight => new SearchTravelViewModel(flight, context),
-            flight => (IsContextDeparture ? flight.ArrivalMetadata : flight.DepartureMetadata)?.NameCompact);
-        _flights = _compactNames.Keys
+        _flights = result.Flights
+            .Select(flight => new SearchTravelViewModel(flight, context))
             .OrderBy(flight => flight.UtcScopedDateTime)
             .ToList();
         ShowFlights();
@@ -238,7 +236,7 @@ public partial class SearchTravelPageModel : TripsBasePageModel
         FlightsResult = _flights
             .Where(flight => words.All(word => flight.FlightIdAirline.ContainsStrNorm(word)
                                                || flight.Airport.ContainsStrNorm(word)
-                                               || _compactNames.GetValueOrDefault(flight).ContainsStrNorm(word)
+                                               || flight.AirportCompact.ContainsStrNorm(word)
                                                || flight.SearchIata.ContainsStrNorm(word)))
             .ToList();
 

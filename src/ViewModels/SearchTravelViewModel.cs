@@ -55,6 +55,7 @@ namespace IxdaLix.ViewModels
                 case TravelContext.Departure:
 
                     Airport = flight.Arrival.AirportName;
+                    AirportCompact = flight.ArrivalMetadata?.NameCompact;
                     Time = flight.Departure.FlightDepartureDateLocal?.ToString(@"HH\:mm") ?? string.Empty;
                     // DateTime.MinValue marks a missing UTC time, so the property is never null.
                     UtcScopedDateTime = flight.Departure.FlightDepartureDate ?? DateTime.MinValue;
@@ -63,6 +64,7 @@ namespace IxdaLix.ViewModels
                     break;
                 default:
                     Airport = flight.Departure.AirportName;
+                    AirportCompact = flight.DepartureMetadata?.NameCompact;
                     Time = flight.Arrival.FlightArrivalDateLocal?.ToString(@"HH\:mm") ?? string.Empty;
                     UtcScopedDateTime = flight.Arrival.FlightArrivalDate ?? DateTime.MinValue;
                     IsArrivalContext = true;
@@ -76,6 +78,7 @@ namespace IxdaLix.ViewModels
         public string Airline { get; protected set; }
         public string FlightId { get; protected set; }
         public string Airport { get; }
+        public string AirportCompact { get; }
         public string FlightIdAirline { get; protected set; }
         public string SearchIata { get; private set; }
 
