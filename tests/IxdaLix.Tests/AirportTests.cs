@@ -12,7 +12,6 @@ namespace IxdaLix.Tests;
 /// </summary>
 public class AirportTests
 {
-
     static string Type(AppStart app, string field, string text)
     {
         app.Screen.Render();

@@ -20,7 +20,6 @@ public class FlightsTests
     static List<string> Lines(string screen) =>
         screen.Split('\n').Select(l => l.Trim().Split(". ", 2)).Where(p => p.Length == 2 && int.TryParse(p[0], out _)).Select(p => p[1].Trim()).ToList();
 
-
     /// <summary>The phone opens a shared flight link; my travels follows the flight.</summary>
     static string FollowByLink(AppStart app, string legId)
     {

@@ -14,7 +14,6 @@ namespace IxdaLix.Tests;
 /// </summary>
 public class ParkingTests
 {
-
     /// <summary>Types into the entry under the label (the row that is just the label).</summary>
     static string Type(AppStart app, string label, string text)
     {

@@ -14,7 +14,6 @@ namespace IxdaLix.Tests;
 /// </summary>
 public class ProfileTests
 {
-
     /// <summary>Types into the entry on the row after the label.</summary>
     static string Type(AppStart app, string label, string text)
     {

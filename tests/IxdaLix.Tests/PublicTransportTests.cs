@@ -11,7 +11,6 @@ namespace IxdaLix.Tests;
 /// </summary>
 public class PublicTransportTests
 {
-
     /// <summary>Opens the trip planner from the airport tile and types a stop.</summary>
     static string SearchStop(AppStart app, string text)
     {
