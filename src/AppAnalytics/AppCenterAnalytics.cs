@@ -18,8 +18,7 @@ namespace IxdaLix.AppAnalytics
     {
         /// <summary>
         /// Shared property bag that several methods fill before calling TrackUserEvent or
-        /// TrackEvent. It is never cleared after sending, so keys written by one event are also
-        /// sent with every later event that uses this field.
+        /// TrackEvent. It is replaced with a fresh dictionary after each send.
         /// </summary>
         static Dictionary<string, string> data = ResetEventDictionary();
 
@@ -176,9 +175,11 @@ namespace IxdaLix.AppAnalytics
                 data[AppCenterEventCategory.UserLoggedInParam] = userloggedIn.Value.ToString();
             }
 
+            var parkingData = new Dictionary<string, string>(data);
             if (iata.IsPresent())
             {
                 data[AppCenterEventCategory.IataEventParam] = iata;
+                parkingData[AppCenterEventCategory.IataEventParam] = iata;
                 if (iata.Equals("OSL"))
                 {
                     TrackUserEvent($"{AppCenterEventCategory.BookParkingEventCategory}_{AppCenterEventCategory.ParkingEventCategoryOSLPostFix}", eventToTrack);
@@ -193,8 +194,8 @@ namespace IxdaLix.AppAnalytics
                 TrackUserEvent($"{AppCenterEventCategory.BookParkingEventCategory}_{AppCenterEventCategory.ParkingEventCategoryRestPostFix}", eventToTrack);
             }
 
-            // This second call reuses the shared field, which by now holds the values from the
-            // suffixed call.
+            // This second call sends the same login and airport keys as the suffixed call.
+            data = parkingData;
             TrackUserEvent(AppCenterEventCategory.BookParkingEventCategory, eventToTrack);
         }
 
@@ -414,7 +415,7 @@ namespace IxdaLix.AppAnalytics
 
                 // Substring(0, 3) needs the direction name to have at least three characters. For
                 // example, SVG to OSL as Arrival gives "osl_svg_arr".
-                var flightSortCut = $"{travel.Flight.Arrival.AirportIata}_{travel.Flight.Departure.AirportIata}_{direction.Substring(0, 3)}".ToLower();
+                var flightSortCut = $"{travel.Flight.Arrival?.AirportIata}_{travel.Flight.Departure?.AirportIata}_{direction.Substring(0, 3)}".ToLower();
 
                 data[AppCenterEventCategory.FlightNumberEventProp] = flightId;
                 data[AppCenterEventCategory.NumbersOfFlightsEventProp] = numbersOfFlights.ToString();
@@ -676,8 +677,8 @@ namespace IxdaLix.AppAnalytics
         {
             if (metaData != null)
             {
-                // This replaces the shared field with the caller's dictionary, so later events
-                // that use the field add to and resend that caller's keys.
+                // The caller's dictionary is sent in place of the shared field, which is renewed
+                // after sending.
                 data = metaData;
             }
 
@@ -698,6 +699,7 @@ namespace IxdaLix.AppAnalytics
                 data["UserLoggedIn"] = ProfileCore.UserLoggedIn.ToString();
             }
             Analytics.TrackEvent(eventCategory, data);
+            data = ResetEventDictionary();
         }
 
         /// <summary>

@@ -1628,9 +1628,11 @@ public partial class FlightPageModel : TripsBasePageModel
         SetupAnalyticsMetaData(iata);
 
         // Each service tap is recorded three times: as its own event, as traffic away from the
-        // flight card, and as a service event.
+        // flight card, and as a service event. Each send clears the metadata, so it is set again.
         AppCenterAnalytics.TrackUserEvent(eventName, eventName);
+        SetupAnalyticsMetaData(iata);
         AppCenterAnalytics.TrackUserEvent(FlightCardTraficToOther, eventName);
+        SetupAnalyticsMetaData(iata);
         AppCenterAnalytics.TrackEventServices(eventName, PageName.FlightPage);
     }
 }
