@@ -28,7 +28,7 @@ public class AlrevelColors
 	/// <summary>
 	/// The same purple as the focus colour with alpha 55, which is about 33% opacity.
 	/// </summary>
-	public static Color alrevel_fokusFiolettAlpha = Color.FromArgb("61145255");
+	public static Color alrevel_fokusFiolettAlpha = Color.FromArgb("55611452");
 	public static readonly Color AlrevelFiolett = Color.FromArgb("84216b");
 
 	//Greyscale
