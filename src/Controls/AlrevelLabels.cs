@@ -153,7 +153,7 @@ public class CircleLayout : Microsoft.Maui.Controls.Compatibility.Layout<View>
     }
 
     public static readonly BindableProperty BorderColorPropertyPressed =
-        BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(CircleLayout), Colors.Transparent);
+        BindableProperty.Create(nameof(BorderColorPressed), typeof(Color), typeof(CircleLayout), Colors.Transparent);
 
     public Color BorderColorPressed
     {
