@@ -31,9 +31,9 @@ namespace IxdaLix.Helpers
         {
             try
             {
-                // Matching is exact on the culture name, so "nb-NO" with upper-case region falls
-                // through to the English default.
-                var language = ContainerLocator.Container.Resolve<IDeviceService>().GetLanguage().Name;
+                // Matching is on the lower-cased culture name, so "nb-NO" with upper-case region
+                // matches "nb-no".
+                var language = ContainerLocator.Container.Resolve<IDeviceService>().GetLanguage().Name.ToLowerInvariant();
 
                 switch (language)
                 {
