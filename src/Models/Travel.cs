@@ -50,9 +50,8 @@ namespace IxdaLix.Models
 
         public override int GetHashCode()
         {
-            // Hashes the full ToString text, which also includes EarlyBirdFlight, so two travels
-            // equal by Id can hash differently.
-            return ToString().GetHashCode();
+            // Hashes the Id only, so travels equal by Id hash alike.
+            return Id.GetHashCode();
         }
     
         public override string ToString()
