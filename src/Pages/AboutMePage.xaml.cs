@@ -37,7 +37,7 @@ public partial class AboutMePageModel : ProfileBasePageModel
     {
         base.Initialize(parameters);
         var profile = parameters.GetValue<UserProfile>(NavParamKey.UserProfile);
-        // With no profile passed in, UserProfile stays null and PageAppearing loads it instead.
+        // With no profile passed in, UserProfile stays null until PageAppearing loads it.
         if (profile == null)
         {
             return;
@@ -62,7 +62,7 @@ public partial class AboutMePageModel : ProfileBasePageModel
         try
         {
             IsLoading = true;
-            var profile = await _profileCore.FetchProfile();
+            var profile = UserProfile = await _profileCore.FetchProfile();
             SetProperties(profile);
             ErrorMessage = string.Empty;
         }
