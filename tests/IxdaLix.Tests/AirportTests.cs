@@ -49,6 +49,8 @@ public class AirportTests
         Tap(app, "[Oslo Gardermoen]");
         Assert.Contains("Favourite airports", Tap(app, "[☆]"));
 
+        // Each word of the search must match: "lufthavn" alone would list every airport.
+        Assert.DoesNotContain("Oslo lufthavn", Type(app, "{Search for an airport}", "bergen lufthavn"));
         Type(app, "{Search for an airport}", "flesland");
         var screen = Tap(app, "[tap] Bergen lufthavn");
         Assert.Contains("[Bergen Flesland]", screen);

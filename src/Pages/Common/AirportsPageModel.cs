@@ -91,13 +91,13 @@ namespace IxdaLix.Pages.Common
                 .Split(separator, StringSplitOptions.RemoveEmptyEntries)
                 .ToList();
 
-            List<AlrevelAirport> result = new();
+            List<AlrevelAirport> result = searchWordsList.Count > 0 ? AllAirports.ToList() : new();
 
             foreach (var word in searchWordsList)
             {
                 // One search event is recorded per typed word, not per search.
                 AppAnalytics.AppCenterAnalytics.TrackSearchEventAirports(word);
-                result = AllAirports.Where(airport => $"{airport.Name} {airport.ListName} {airport.ShortName} {airport.Iata} {airport.CommonName}"
+                result = result.Where(airport => $"{airport.Name} {airport.ListName} {airport.ShortName} {airport.Iata} {airport.CommonName}"
                     .ContainsStrNorm(word, true)).ToList();
             }
 
