@@ -163,7 +163,8 @@ namespace IxdaLix.Pages
                 return;
             }
 
-            if (!string.IsNullOrEmpty(_authResponse.AccessToken))
+            _isSuccess = false;
+            if (!string.IsNullOrEmpty(_authResponse.Code))
             {
                 // The returned values are saved before the code exchange, which runs after this
                 // save.
@@ -173,12 +174,12 @@ namespace IxdaLix.Pages
 
                 var refreshTokenResult = await _loginService.RequestRefreshToken(_authResponse.Code);
                 var getClaimsResult = await _loginService.GetClaims();
-                // Both the exchange and the claims call must succeed. The flag is a field, so it
-                // is only set again when an access token is returned.
+                // Both the exchange and the claims call must succeed. The flag is cleared on
+                // every redirect and only set here when a code is returned.
                 _isSuccess = refreshTokenResult && getClaimsResult;
             }
 
-            if (string.IsNullOrEmpty(_authResponse.AccessToken) && _isSuccess)
+            if (!_isSuccess)
             {
                 this.AppCenterCrashReport(nameof(Navigating),
                     new Exception($"Did not get AccessToken"));
@@ -223,13 +224,13 @@ namespace IxdaLix.Pages
             }
 
             // Reached after every matching redirect, whether or not sign-in succeeded.
-            // UpdateProfile asks the previous page to reload.
+            // UpdateProfile asks the previous page to reload after a successful sign-in.
             try
             {
                 await _navigationService.GoBackAsync(
                     new NavigationParameters
                     {
-                        { NavParamKey.UpdateProfile, true }
+                        { NavParamKey.UpdateProfile, _isSuccess }
                     });
             }
             catch (ArgumentOutOfRangeException)
