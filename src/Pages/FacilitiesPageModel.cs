@@ -133,6 +133,7 @@ public partial class FacilitiesPageModel : BaseContentPageModel
                 : Strings.OnAirportPage_ShoppingBrick,
             Iata = iata,
             Type = Type,
+            FacilitiesForFlight = facilitiesForFlight,
         }, true);
     }
 
@@ -259,11 +260,11 @@ public partial class FacilitiesPageModel : BaseContentPageModel
     private async Task LoadData(FacilityDTO facilityDto, bool isRefreshing = false)
     {
         IsBusy = true;
+        Type = facilityDto.Type;
         var facilities = await LoadFacilities(facilityDto);
 
         Title = facilityDto.Title;
         iata = facilityDto.Iata;
-        Type = facilityDto.Type;
         
         AppCenterAnalytics.TrackEventFacilities(AppCenterEventCategory.OpenedFacilitiesEvent,
             Type == BrickType.Shopping, iata: iata);

@@ -97,8 +97,9 @@ public class FlightsTests
         app.Screen.Execute("answer OK");
         Assert.Contains("[tap] Remove from my trip", Tap(app, "[‹]"));
         Tap(app, "[‹]");
-        // A place added to the trip comes back to the flight with the page's back button.
+        // A place added to the trip, also after pulling to refresh, comes back to the flight with the page's back button.
         Tap(app, "[Food and drink]");
+        app.Screen.Execute("refresh");
         Tap(app, "[tap] Add to my trip");
         app.Screen.Execute("answer OK");
         Assert.Contains("[Fjord Café]", Tap(app, "[‹]"));
