@@ -155,7 +155,7 @@ namespace IxdaLix.Pages
             {
                 // Matching is by Name, not by reference, and only the first match is removed. If
                 // nothing matches, Find returns null and Remove leaves the list unchanged.
-                facilitiesForFlight.Remove(facilitiesForFlight.Find(f => f.Name.Equals(facility.Name)));
+                facilitiesForFlight?.Remove(facilitiesForFlight.Find(f => f.Name.Equals(facility.Name)));
                 AppCenterAnalytics.TrackEventFavouriteFacilities(AppCenterEventCategory.RemovedFavouriteFacility, Title, iata);
                 await _pageDialogService.DisplayAlertAsync(Strings.OffersPage_OfferRemovedDialogTitle, Strings.OffersPage_OfferRemovedDialogDesc, Strings.Dialogs_OK);
 
