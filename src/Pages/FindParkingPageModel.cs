@@ -165,6 +165,7 @@ public partial class FindParkingPageModel : BaseContentPageModel
                 .AddHours(leadTimeMinutes > 0 ? leadTimeMinutes / 60 : 6)
                 .RoundUp(TimeSpan.FromMinutes(30));
             FromTime = ToTime = roundedTime.TimeOfDay;
+            FromDate = roundedTime.Date;
 
             TrackParkingEvent(AppCenterEventCategory.FindNewParkingEvent);
         }
@@ -179,20 +180,24 @@ public partial class FindParkingPageModel : BaseContentPageModel
                 if (findParkingFromFlight.DepDate.HasValue)
                 {
                     DateTime departured = depDate.GetValueOrDefault();
-                    FromDate = ToDate = departured.Date;
-                    MinimumFromDateTime = departured.Date;
+                    var windowStart = departured.AddHours(-2).RoundUpHalfHour();
+                    var windowEnd = departured.AddHours(2).RoundUpHalfHour();
+                    ToDate = windowEnd.Date;
+                    FromDate = windowStart.Date;
+                    MinimumFromDateTime = windowStart.Date;
                     // Window from two hours before departure to two hours after, each rounded up
-                    // to the half hour. Only the time of day is kept, and both dates are the
-                    // departure date.
-                    FromTime = departured.AddHours(-2).RoundUpHalfHour().TimeOfDay;
-                    ToTime = departured.AddHours(2).RoundUpHalfHour().TimeOfDay;
+                    // to the half hour. Each date and time of day comes from its own end of the
+                    // window.
+                    FromTime = windowStart.TimeOfDay;
+                    ToTime = windowEnd.TimeOfDay;
                 }
                 else
                 {
-                    FromDate = DateTime.Today;
+                    var startTime = DateTime.Now.AddHours(6).RoundUpHalfHour();
+                    FromDate = startTime.Date;
                     MinimumFromDateTime = DateTime.Today;
                     ToDate = DateTime.Today.AddDays(7);
-                    FromTime = ToTime = DateTime.Now.AddHours(6).RoundUpHalfHour().TimeOfDay;
+                    FromTime = ToTime = startTime.TimeOfDay;
                 }
             }
             else
