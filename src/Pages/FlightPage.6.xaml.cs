@@ -72,9 +72,8 @@ namespace IxdaLix.Pages
             // names count as one airport and keep the first name seen.
             var airports = dailyFlights.Select(x => x.ToAirport).DistinctBy(x => x.Code).ToList();
             // With one airport the label shows its name taken from the first daily entry;
-            // FirstOrDefault returns null on an empty list, so this line needs at least one entry
-            // in dailyFlights.
-            ToAirport.Text = airports.Count > 1 ? _shared_localizationService.GetString(AlrevelLocalization.ToDestination_AirportCount, airports.Count) : _shared_localizationService.GetString(AlrevelLocalization.ToDestination_LocationAirport, dailyFlights.FirstOrDefault().ToAirport.Name);
+            // FirstOrDefault returns null on an empty list, so the name passed is then null.
+            ToAirport.Text = airports.Count > 1 ? _shared_localizationService.GetString(AlrevelLocalization.ToDestination_AirportCount, airports.Count) : _shared_localizationService.GetString(AlrevelLocalization.ToDestination_LocationAirport, dailyFlights.FirstOrDefault()?.ToAirport.Name);
 
             SeeAll.Text = seeAllText;
             // The handler is added, not replaced, so calling Render again makes one click run
