@@ -52,6 +52,8 @@ public partial class MyParkingsPage : BaseContentPage
         if (OfferlinesViewModel.ReloadMainPage)
         {
             await Data.LoadCurrentBookings();
+            ConvertObjectsToText();
+            await AddFlightInfo();
 
             OfferlinesViewModel.ReloadMainPage = false;
         }
