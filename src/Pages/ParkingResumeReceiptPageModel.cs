@@ -630,6 +630,8 @@ namespace IxdaLix.Pages
                 }
                 else
                 {
+                    if (result != null)
+                        ErrorMessage = result.ErrorMessage.IsPresent() ? result.ErrorMessage : Strings.Error_General;
                     TrackBookParkingEvent(AppCenterEventCategory.CanceledFailedParkingEvent);
                 }
             }
