@@ -157,6 +157,7 @@ namespace IxdaLix.Pages
             // Hide the web view at once so the redirect target is never shown.
             IsVisible = false;
 
+            _isSuccess = false;
             var _authResponse = new AuthorizeResponse(url);
 
             // A redirect whose state differs from the one issued by the latest StartFlow is
@@ -165,7 +166,7 @@ namespace IxdaLix.Pages
             {
                 return;
             }
-            else if (!string.IsNullOrEmpty(_authResponse.AccessToken))
+            else if (!string.IsNullOrEmpty(_authResponse.Code))
             {
                 _accountStore.Save(new Account(string.Empty, _authResponse.Values), "alrevel_reise_id");
                 var responseStatus = await _loginService.RequestRefreshToken(_authResponse.Code);
@@ -174,7 +175,7 @@ namespace IxdaLix.Pages
                 _isSuccess = responseStatus && c;
             }
 
-            if (string.IsNullOrEmpty(_authResponse.AccessToken) && _isSuccess == true)
+            if (!_isSuccess)
             {
                 this.AppCenterCrashReport(nameof(this.Navigating), new Exception("Did not get AccessToken"));
                 await _profileCore.LogOut();
