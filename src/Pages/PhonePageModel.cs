@@ -181,7 +181,8 @@ public partial class PhonePageModel : BaseContentPageModel
             return;
         }
 
-        if (!string.IsNullOrEmpty(_authResponse.AccessToken))
+        _isSuccess = false;
+        if (!string.IsNullOrEmpty(_authResponse.Code))
         {
             // The raw authorize response values are saved with an empty user name.
             _accountStore.Save(new Account(String.Empty, _authResponse.Values), "alrevel_reise_id");
@@ -191,7 +192,7 @@ public partial class PhonePageModel : BaseContentPageModel
             _isSuccess = refreshTokenResult && claimsResult;
         }
 
-        if (string.IsNullOrEmpty(_authResponse.AccessToken) && _isSuccess)
+        if (!_isSuccess)
         {
             this.AppCenterCrashReport("Navigating", new Exception("Did not get AccessToken"));
             await _profileCore.LogOut();
@@ -221,12 +222,12 @@ public partial class PhonePageModel : BaseContentPageModel
             }
         }
         // Navigation back is attempted on every handled redirect and asks the previous page to
-        // refresh its profile.
+        // refresh its profile after a successful sign-in.
         try
         {
             await _navigationService.GoBackAsync(new NavigationParameters
             {
-                {Constants.NavParamKey.UpdateProfile, true}
+                {Constants.NavParamKey.UpdateProfile, _isSuccess}
             });
         }
         catch (ArgumentOutOfRangeException)

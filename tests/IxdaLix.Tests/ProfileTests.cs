@@ -138,9 +138,9 @@ public class ProfileTests
             Assert.Contains("page: MyProfilePage", app.Screen.Execute($"tap {app.Screen.Find(value) + 1}"));
         }
 
-        // The sign-in stand-in issued a code for each policy (the login's was exchanged).
-        var policies = Data(app, "signin", s => s["codes"].AsArray().Select(c => (string)c["policy"]).ToArray());
-        Assert.Equal(["B2C_1A_CHANGESIGNINNAME", "B2C_1A_CHANGEPHONENUMBER", "B2C_1A_CHANGEPASSWORD"], policies);
+        // Each policy's code, like the login's, was exchanged for a token pair of its own.
+        Assert.Empty(Data(app, "signin", s => s["codes"].AsArray().ToList()));
+        Assert.Equal(4, Data(app, "signin", s => s["tokens"].AsArray().Count));
     }
 
     [Fact]
