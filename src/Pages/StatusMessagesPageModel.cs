@@ -16,6 +16,7 @@ public partial class StatusMessagesPageModel : BaseContentPageModel
     private readonly IDeviceService _deviceService;
 
     [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(StatusMessagesCount))]
     private List<StatusMessage>? _statusMessages;
 
     #region Constructor
