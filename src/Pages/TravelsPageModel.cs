@@ -105,8 +105,9 @@ public partial class TravelsPageModel : TripsBasePageModel
     {
         base.PageAppearing(pageName);
         _navigatingToFlightCard = false;
-        // A new timer is created on every appearance and fires every 60 seconds (60 * 1000 ms).
+        // A new timer replaces the previous one on every appearance and fires every 60 seconds (60 * 1000 ms).
         // Elapsed runs on a thread pool thread, not the UI thread.
+        _refreshTravelsTimer?.Dispose();
         _refreshTravelsTimer = new System.Timers.Timer(TIMER_TRAVELS_SEC * 1000);
         _refreshTravelsTimer.Elapsed += SyncFutureTravels;
         _refreshTravelsTimer.Start();
@@ -126,7 +127,7 @@ public partial class TravelsPageModel : TripsBasePageModel
 
     public override void Destroy()
     {
-        // Only the timer created most recently is disposed here.
+        // Earlier timers were disposed when replaced, so only the current one is left.
         _refreshTravelsTimer?.Dispose();
         base.Destroy();
     }
