@@ -63,8 +63,8 @@ public partial class TripPlannerSearchPage
     {
         // Only proceed if there's been a real value change (no deselections)
         if (e.CurrentSelection.FirstOrDefault() is not StopViewModel selectedItem ||
-            e.PreviousSelection.FirstOrDefault() is not StopViewModel previousSelectedItem ||
-            selectedItem.Name == previousSelectedItem.Name)
+            (e.PreviousSelection.FirstOrDefault() is StopViewModel previousSelectedItem &&
+             selectedItem.Name == previousSelectedItem.Name))
             return;
 
         var vm = BindingContext as TripPlannerSearchPageModel
