@@ -184,13 +184,19 @@ public partial class VehiclePageModel : ProfileBasePageModel
             value += i == 0 ? vehicles[i].VehicleNumber : ("," + vehicles[i].VehicleNumber);
         }
 
-        userProfile.VehicleRegistrationPlates = value;
+        string? previousPlates = userProfile?.VehicleRegistrationPlates;
         try
         {
+            userProfile.VehicleRegistrationPlates = value;
             await _profileWebService.UpdateVehicle(userProfile.ToApiProfile().VehicleRegistrationPlates);
         }
         catch (Exception e)
         {
+            if (userProfile != null)
+            {
+                userProfile.VehicleRegistrationPlates = previousPlates;
+            }
+
             SaveFeedbackText = IxdaLix.Resources.Strings.Strings.ProfilePage_SaveError;
             SaveFeedbackIcon = "alert.png";
             return false;
