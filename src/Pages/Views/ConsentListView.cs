@@ -46,6 +46,7 @@ namespace IxdaLix.Pages.Views
             }
 
             var consents = newValue as List<Consent>;
+            Children.Clear();
             // The divider, one unit high, goes in first so it sits above the first row.
             Children.Add(new BoxView { Color = AlrevelColors.alrevel_lyseGra, HeightRequest = 1 });
 
