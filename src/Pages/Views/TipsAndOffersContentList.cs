@@ -39,15 +39,18 @@ namespace IxdaLix.Pages.Views
             if(oldValue is null || newValue is null)
                 return;
             
-            var row = 0;
+            var row = RowDefinitions.Count;
             // Only a List<Content> is read; any other collection type adds the two columns but no
             // rows.
             var collection = newValue as List<Content>;
-            // Two columns are added on every change, so the column count keeps growing.
-            ColumnDefinitions.Add(new ColumnDefinition { Width = 16 });
-            ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            // The two columns are added only once, on the first change.
+            if (ColumnDefinitions.Count == 0)
+            {
+                ColumnDefinitions.Add(new ColumnDefinition { Width = 16 });
+                ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            }
             // Starting at the old count appends only the new items, which assumes the new list
-            // extends the old one; row still starts at 0, so appended items reuse the first rows.
+            // extends the old one; row starts after the existing rows, so appended items follow them.
             for (int i = (oldValue as IEnumerable<object>)?.Count() ?? 0; i < (collection?.Count ?? 0); i++)
             {
                 var location = collection.ElementAt(i);
