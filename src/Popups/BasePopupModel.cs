@@ -77,7 +77,7 @@ namespace IxdaLix.Popups
             // they have run.
             MainThread.BeginInvokeOnMainThread(() =>
             {
-                RequestClose.Invoke(parameters);
+                RequestClose?.Invoke(parameters);
             });
         }
 
