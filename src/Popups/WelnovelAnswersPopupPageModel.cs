@@ -125,7 +125,7 @@ public partial class WelnovelAnswersPopupPageModel : ObservableObject
                 break;
             case SuggestionType.Movie: 
                 Title = Strings.Welnovel_Recommended_Movie;
-                BerntsSuggestion = string.Join("", Settings.PrevAskedMoviesFullText.Get());
+                BerntsOldSuggestion = string.Join("", Settings.PrevAskedMoviesFullText.Get());
                 break;
             case SuggestionType.Restaurant:
                 Title = Strings.Welnovel_Recommended_Restaurant;
