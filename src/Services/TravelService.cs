@@ -158,9 +158,9 @@ namespace IxdaLix.Services
                 if (remoteFlights == null)
                 {
                     // Here the remote list could not be read, so only flight details are refreshed
-                    // and the add/delete flags stay untouched. Entries flagged Deleted or without
-                    // a Travel are dropped from storage here.
-                    var localFlights = Settings.LocalFlights?.Where(ft => ft.Travel != null && !ft.Deleted).ToList() ?? new List<FollowedFlightTravel>();
+                    // and the add/delete flags stay untouched. Entries without a Travel are
+                    // dropped from storage here.
+                    var localFlights = Settings.LocalFlights?.Where(ft => ft.Travel != null).ToList() ?? new List<FollowedFlightTravel>();
                     var formattedFlights = await _flightWebService.FlightLegs(localFlights.Select(ft => ft.Travel.Flight?.Id).ToList());
                     foreach (var followedTravel in localFlights)
                     {
@@ -217,9 +217,13 @@ namespace IxdaLix.Services
                         {
                             followedTravel.Travel.Flight = updatedTravel.Travel.Flight;
                         }
-                        // Leftover entries are kept and marked synced. A Deleted flag on them is
-                        // cleared as well.
-                        SetLocalFLightToSynced(followedTravel);
+                        // Leftover entries are kept and marked synced, except added flights not yet
+                        // on remote and deleted flights still on remote, which keep their flags.
+                        var inRemote = travels.Any(ut => ut.Travel.Id == followedTravel.Travel.Id);
+                        if (!(followedTravel.Added && !inRemote) && !(followedTravel.Deleted && inRemote))
+                        {
+                            SetLocalFLightToSynced(followedTravel);
+                        }
                     }
 
                     Settings.LocalFlights = toBeDeletedLocally;
@@ -435,9 +439,8 @@ namespace IxdaLix.Services
             // This is a one-time migration from the old JSON Flights setting. Old entries become
             // Added, so the next sync uploads them.
             var travels = Settings.Flights != null ? JsonConvert.DeserializeObject<List<Travel>>(Settings.Flights) : new List<Travel>();
-            // An empty old list means there is nothing to migrate. A null old list falls through
-            // to the loop below.
-            if (travels != null && !travels.Any())
+            // An empty or null old list means there is nothing to migrate.
+            if (travels == null || !travels.Any())
             {
                 return;
             }
