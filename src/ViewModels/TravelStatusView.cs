@@ -107,7 +107,7 @@ public class TravelStatusView : ObservableObject
     /// status code is "E".
     /// </summary>
     public string TimeUntilDeparture =>
-        !_flight.Departure.IsDepartured ? ResolveTimeUntil(departure) : Strings.FlightPage_Status_Departed;
+        _flight == null || !_flight.Departure.IsDepartured ? ResolveTimeUntil(departure) : Strings.FlightPage_Status_Departed;
 
     public string TimeUntilArrival
     {
@@ -120,7 +120,7 @@ public class TravelStatusView : ObservableObject
                 return ShouldHaveArrivedButHasNot() ? Strings.FlightPage_Status_Landing : ResolveTimeUntil(arrival);
             }
 
-            return _flight.Arrival.IsArrived ? Strings.FlightPage_Status_Landed : ResolveTimeUntil(arrival);
+            return _flight != null && _flight.Arrival.IsArrived ? Strings.FlightPage_Status_Landed : ResolveTimeUntil(arrival);
         }
     }
 
@@ -171,11 +171,11 @@ public class TravelStatusView : ObservableObject
 
     public bool IsDepartureNewTime =>
         "E".Equals(_flight?.Departure?.StatusCode) ||
-        (HasDepartureStatus && !StatusDepartureDate.Equals(DepartureDate));
+        (HasDepartureStatus && !string.Equals(StatusDepartureDate, DepartureDate?.ToString("HH\\:mm")));
 
     public bool IsArrivalNewTime =>
         "E".Equals(_flight?.Arrival?.StatusCode) ||
-        (HasArrivalStatus && !StatusArrivalDate.Equals(ArrivalDate));
+        (HasArrivalStatus && !string.Equals(StatusArrivalDate, ArrivalDate?.ToString("HH\\:mm")));
 
     public bool IsDepartureScheduleChanged => DepartureIsCancelled || DepartureIsDelayed;
     public bool IsArrivalScheduleChanged => ArrivalIsCancelled || ArrivalIsDelayed;
