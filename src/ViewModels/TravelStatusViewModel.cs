@@ -73,10 +73,9 @@ namespace IxdaLix.ViewModels
         public bool ShouldShowTimeUntilArrival => _flight is not null && _flight.Departure.IsDepartured && !_flight.Arrival.IsArrived;
 
         /// <summary>
-        /// Reads _flight without a null check, so this throws when the view model was built with a
-        /// null flight.
+        /// Shows "-" when the view model was built with a null flight.
         /// </summary>
-        public string TimeUntilDeparture => _flight.Departure.IsDepartured ? Strings.FlightPage_Status_Departed : ResolveTimeUntil(departure);
+        public string TimeUntilDeparture => _flight is not null && _flight.Departure.IsDepartured ? Strings.FlightPage_Status_Departed : ResolveTimeUntil(departure);
 
         public string TimeUntilArrival
         {
@@ -85,7 +84,7 @@ namespace IxdaLix.ViewModels
                 if (ShouldShowTimeUntilArrival is false)
                 {
                     // Reached when the flight has not departed yet or has already arrived.
-                    return _flight.Arrival.IsArrived ? Strings.FlightPage_Status_Landed : ResolveTimeUntil(arrival);
+                    return _flight is not null && _flight.Arrival.IsArrived ? Strings.FlightPage_Status_Landed : ResolveTimeUntil(arrival);
                 }
                 else
                 {
