@@ -36,13 +36,13 @@ public class TransportDetailView : StackLayout
 
 	void ItemSourcePropertyChanged(List<EnTurTripBasicLegInfo> newValue)
 	{
+		Children.Clear();
 		if (newValue == null)
 		{
 			return;
 		}
 
-		// Rows are only appended, never cleared, so each new non-null source adds its legs after
-		// the existing ones.
+		// Existing rows are cleared first, so each new source shows only its own legs.
 		foreach (var legInfo in newValue)
 		{
 			Children.Add(new TransportServiceQuayView(legInfo));
