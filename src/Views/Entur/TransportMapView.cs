@@ -58,8 +58,11 @@ public class TransportMapView : Grid
 		legList = newValue as List<EnTurTripBasicLegInfo>;
 
 		RowSpacing = 0;
-		// Definitions and children are added on every non-null source, so a second assignment
-		// grows the grid again.
+		// Definitions and children from an earlier source are cleared first, so a second
+		// assignment rebuilds the grid instead of growing it.
+		Children.Clear();
+		ColumnDefinitions.Clear();
+		RowDefinitions.Clear();
 		ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) });
 		ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(15, GridUnitType.Absolute) });
 		ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) });
@@ -376,9 +379,9 @@ public class TransportMapView : Grid
 			return;
 		}
 
-		// Spacing of roughly every 6 m as a share of the leg: 20 m gives floor(3.33)=3, fraction
-		// 0.15, and floor(1/0.15)=6 dots.
-		double fraction = ((int)Math.Floor(meterDistanceBetweenTwoPoints / 6)) / meterDistanceBetweenTwoPoints;
+		// Spacing of roughly every 6 m as a share of the leg: 20 m gives fraction 0.3 and
+		// floor(1/0.3)=3 dots.
+		double fraction = 6 / meterDistanceBetweenTwoPoints;
 		if (fraction <= 0)
 		{
 			return;
