@@ -107,7 +107,7 @@ public class TransportServiceLegsView : HorizontalStackLayout
                 Children.Add(CreateLegView(new EnTurTripBasicLegInfo { ModeIcon = "arrow_right.png", ShortName = string.Empty, ExpectedStartTime = string.Empty}));
             }
 
-            if (i == maxResult - 1)
+            if (i == maxResult - 1 && i != list.Count - 1)
             {
                 Children.Add(CreateLegView(new EnTurTripBasicLegInfo { ModeIcon = "dotsprogress.png", ShortName = string.Empty, ExpectedStartTime = string.Empty}));
                 automationList.Add(Strings.TripPlanner_CantShowMoreSteps);
@@ -287,9 +287,8 @@ public class TransportServiceLegsView : HorizontalStackLayout
         }
         else
         {
-            // The spoken time uses label.Text. When FormattedText is set instead, this reads
-            // whatever Text holds, not the spans.
-            automationList.Add($"{Strings.TripPlanner_At} {label.Text}. ");
+            // The spoken time is the expected start time, which both display forms show.
+            automationList.Add($"{Strings.TripPlanner_At} {leg.ExpectedStartTime}. ");
         }
 
         return label;
