@@ -340,7 +340,7 @@ public class TransportServiceQuayView : Grid
 		// The spaces inside the brackets differ from the visible label; they only affect the text
 		// read aloud.
 		var stopsInfo =
-			$"{_leg.IntermediateQuays.Count} {Strings.TripPlanner_Stops} ( {GetTotalTravelTimeOfQuayList()} )";
+			$"{_leg.IntermediateQuays?.Count} {Strings.TripPlanner_Stops} ( {GetTotalTravelTimeOfQuayList()} )";
 		var description = string.Empty;
 
 		// Walking legs also speak the start place and the stop count when there are stops. Other
@@ -349,7 +349,7 @@ public class TransportServiceQuayView : Grid
 			var walkDescription =
 				$"{GetAccessibleTravelMode(_leg.Mode)}, {_leg.FromPlace}, {Strings.TripPlanner_At} {_leg.ExpectedStartTime} {Strings.TripPlanner_To} {_leg.ToPlaceName}";
 
-			description = _leg.IntermediateQuays.Count > 0 ? $"{walkDescription}. {stopsInfo}." : $"{walkDescription}.";
+			description = _leg.IntermediateQuays?.Count > 0 ? $"{walkDescription}. {stopsInfo}." : $"{walkDescription}.";
 		}
 		else {
 			description =
