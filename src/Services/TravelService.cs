@@ -175,7 +175,7 @@ namespace IxdaLix.Services
                 else
                 {
                     var distinctRemoteFlights = remoteFlights.Distinct();
-                    var localFlights = new List<FollowedFlightTravel>();
+                    var toBeDeletedLocally = new List<FollowedFlightTravel>();
                     var localTravels = GetLocalFlights();
 
                     var formattedList = await _flightWebService.FlightLegs(distinctRemoteFlights.Select(flight => flight.FlightLegId).ToList());
@@ -190,26 +190,25 @@ namespace IxdaLix.Services
                                                         (eb, leg) => new FollowedFlightTravel { Travel = new Travel { Flight = leg, EarlyBirdFlight = eb, TravelContext = eb.Metadata?.Intention ?? default } })
                                                                                        .ToList());
 
-                    // Order matters here. Both passes append to localFlights, and that list
-                    // decides what is removed from toBeDeletedLocally below. Locally added flights
+                    // Order matters here. Both passes append to toBeDeletedLocally, and that list
+                    // decides what is removed from keptLocalFlights below. Locally added flights
                     // are saved to remote before remote-only flights are subscribed.
-                    await UpdateLocalFlightsFromRemote(localTravels, travels, localFlights);
-                    await UpdateRemoteFlightsToLocal(localTravels, travels, localFlights, remoteFlights);
+                    await UpdateLocalFlightsFromRemote(localTravels, travels, toBeDeletedLocally);
+                    await UpdateRemoteFlightsToLocal(localTravels, travels, toBeDeletedLocally, remoteFlights);
 
-                    var toBeDeletedLocally = localTravels.ToList();
-                    //remove synced flights from localTravels
-                    //any flight left is flagged for deletion in local device as their
-                    //connection is broken with remote to update and has been removed
-                    foreach (var synced in localFlights)
+                    var keptLocalFlights = localTravels.ToList();
+                    //take the flights to be deleted locally (expired at remote, or deleted here
+                    //and removed at remote) out of the local flights; the rest are kept
+                    foreach (var deleted in toBeDeletedLocally)
                     {
-                        toBeDeletedLocally.Remove(synced);
+                        keptLocalFlights.Remove(deleted);
                     }
 
-                    foreach (var followedTravel in toBeDeletedLocally.ToList().Where(ft => ft.Travel != null))
+                    foreach (var followedTravel in keptLocalFlights.ToList().Where(ft => ft.Travel != null))
                     {
                         if (followedTravel?.Travel?.Flight == null)
                         {
-                            toBeDeletedLocally.Remove(followedTravel);
+                            keptLocalFlights.Remove(followedTravel);
                             continue;
                         }
                         var updatedTravel = travels.FirstOrDefault(ut => ut.Travel.Flight.Id == followedTravel.Travel?.Flight.Id && !followedTravel.Deleted);
@@ -226,7 +225,7 @@ namespace IxdaLix.Services
                         }
                     }
 
-                    Settings.LocalFlights = toBeDeletedLocally;
+                    Settings.LocalFlights = keptLocalFlights;
                 }
             }
             catch (PushNotificationSubscriptionException pnsEx)
