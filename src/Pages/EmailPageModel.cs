@@ -154,25 +154,25 @@ namespace IxdaLix.Pages
         {
             IsLockingScreen = true;
             IsVisible = false;
-            var _authResponse = new AuthorizeResponse(url);
+            var authResponse = new AuthorizeResponse(url);
 
             // A redirect whose state differs from the one issued by the latest StartFlow is
             // ignored. The page then stays hidden and locked and does not navigate back.
-            if (_authResponse.Values[OidcConstants.AuthorizeResponse.State] != _currentCSRFToken)
+            if (authResponse.Values[OidcConstants.AuthorizeResponse.State] != _currentCSRFToken)
             {
                 return;
             }
 
             _isSuccess = false;
-            if (!string.IsNullOrEmpty(_authResponse.Code))
+            if (!string.IsNullOrEmpty(authResponse.Code))
             {
                 // The returned values are saved before the code exchange, which runs after this
                 // save.
                 _accountStore.Save(
-                    new Account(string.Empty, _authResponse.Values),
+                    new Account(string.Empty, authResponse.Values),
                     "alrevel_reise_id");
 
-                var refreshTokenResult = await _loginService.RequestRefreshToken(_authResponse.Code);
+                var refreshTokenResult = await _loginService.RequestRefreshToken(authResponse.Code);
                 var getClaimsResult = await _loginService.GetClaims();
                 // Both the exchange and the claims call must succeed. The flag is cleared on
                 // every redirect and only set here when a code is returned.

@@ -29,15 +29,15 @@ namespace IxdaLix.Pages
 
             // Without these parameters the lists stay empty and iata stays null, yet the open
             // event is still tracked.
-            var _parameters = parameters.GetValue<LostLuggageNavParameters>(NavParamKey.LostLuggageBaggageHandlers);
+            var navParameters = parameters.GetValue<LostLuggageNavParameters>(NavParamKey.LostLuggageBaggageHandlers);
 
-            if (_parameters != null) {
-                handlers = _parameters.BaggageHandlers;
+            if (navParameters != null) {
+                handlers = navParameters.BaggageHandlers;
                 // Airlines served by several handlers appear once in the list; this relies on
                 // Airline equality, so separate instances with equal values may still repeat.
                 airlines = handlers.SelectMany(bh => bh.Airlines).Distinct().ToList();
                 Airlines = airlines;
-                iata = _parameters.Iata;
+                iata = navParameters.Iata;
             }
 
             TrackLostLuggageEvent(AppCenterEventCategory.LostLuggageOpened);

@@ -158,21 +158,21 @@ namespace IxdaLix.Pages
             IsVisible = false;
 
             _isSuccess = false;
-            var _authResponse = new AuthorizeResponse(url);
+            var authResponse = new AuthorizeResponse(url);
 
             // A redirect whose state differs from the one issued by the latest StartFlow is
             // ignored. The page stays hidden and locked, and nothing navigates back.
-            if (_authResponse.Values["state"] != _currentCSRFToken)
+            if (authResponse.Values["state"] != _currentCSRFToken)
             {
                 return;
             }
-            else if (!string.IsNullOrEmpty(_authResponse.Code))
+            else if (!string.IsNullOrEmpty(authResponse.Code))
             {
-                _accountStore.Save(new Account(string.Empty, _authResponse.Values), "alrevel_reise_id");
-                var responseStatus = await _loginService.RequestRefreshToken(_authResponse.Code);
-                var c = await _loginService.GetClaims();
+                _accountStore.Save(new Account(string.Empty, authResponse.Values), "alrevel_reise_id");
+                var responseStatus = await _loginService.RequestRefreshToken(authResponse.Code);
+                var claimsResult = await _loginService.GetClaims();
                 // Success needs both the token exchange and the claims fetch to report true.
-                _isSuccess = responseStatus && c;
+                _isSuccess = responseStatus && claimsResult;
             }
 
             if (!_isSuccess)

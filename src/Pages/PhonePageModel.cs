@@ -120,13 +120,13 @@ public partial class PhonePageModel : BaseContentPageModel
             "b2c_1a_unify_login/" +
             "oauth2/v2.0/authorize?p=B2C_1A_CHANGEPHONENUMBER&prompt=login";
 
-        var _acrValues = Constants.LoginConstants.DefaultAcrValues;
+        var acrValues = Constants.LoginConstants.DefaultAcrValues;
         // Only the "no" language maps to nb-NO; every other language gets en-US.
-        var _locale =   LanguageHelper.CurrentLanguage().Equals("no")
+        var locale =   LanguageHelper.CurrentLanguage().Equals("no")
                         ? "user_language:nb-NO" : "user_language:en-US";
 
         // acr_values is space-separated, so the locale is appended as its own value.
-        _acrValues = _acrValues + " " + _locale;
+        acrValues = acrValues + " " + locale;
 
         var request = new RequestUrl(loginURL);
         var nonce = Guid.NewGuid().ToString("N");
@@ -140,7 +140,7 @@ public partial class PhonePageModel : BaseContentPageModel
             state: _currentCSRFToken,
             nonce: nonce,
             loginHint: null,
-            acrValues: _acrValues,
+            acrValues: acrValues,
             prompt: null,
             display: null,
             codeChallenge: Constants.LoginConstants.CodeChallange,
@@ -172,21 +172,21 @@ public partial class PhonePageModel : BaseContentPageModel
         IsLockingScreen = true;
         IsVisible = false;
 
-        var _authResponse = new AuthorizeResponse(url);
+        var authResponse = new AuthorizeResponse(url);
 
         // Only a redirect carrying the state from the latest StartFlow is handled; any other
         // leaves the web view hidden and the screen locked.
-        if (_authResponse.Values["state"] != _currentCSRFToken)
+        if (authResponse.Values["state"] != _currentCSRFToken)
         {
             return;
         }
 
         _isSuccess = false;
-        if (!string.IsNullOrEmpty(_authResponse.Code))
+        if (!string.IsNullOrEmpty(authResponse.Code))
         {
             // The raw authorize response values are saved with an empty user name.
-            _accountStore.Save(new Account(String.Empty, _authResponse.Values), "alrevel_reise_id");
-            var refreshTokenResult = await _loginService.RequestRefreshToken(_authResponse.Code);
+            _accountStore.Save(new Account(String.Empty, authResponse.Values), "alrevel_reise_id");
+            var refreshTokenResult = await _loginService.RequestRefreshToken(authResponse.Code);
             var claimsResult = await _loginService.GetClaims();
             // Success needs both the refresh-token request and the claims fetch to report true.
             _isSuccess = refreshTokenResult && claimsResult;

@@ -83,11 +83,11 @@ namespace IxdaLix.Services.Models
 
             foreach (var fieldInfo in GetType().GetTypeInfo().DeclaredFields)
             {
-                var otherValue = fieldInfo.GetValue(this);
-                var sameValue = fieldInfo.GetValue(other);
+                var thisValue = fieldInfo.GetValue(this);
+                var otherValue = fieldInfo.GetValue(other);
 
-                if ((otherValue != null && !otherValue.Equals(sameValue))
-                    || (otherValue == null && sameValue != null))
+                if ((thisValue != null && !thisValue.Equals(otherValue))
+                    || (thisValue == null && otherValue != null))
                 {
                     // Backing fields are named like "<FirstName>k__BackingField"; this takes the
                     // text between the angle brackets.
