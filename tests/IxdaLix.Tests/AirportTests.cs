@@ -6,7 +6,7 @@ using static IxdaLix.Tests.Ui;
 namespace IxdaLix.Tests;
 
 /// <summary>
-/// The airport tab (jobs A1–A9) on the server stand-in's "airport" data: Oslo Gardermoen (OSL, the
+/// The airport tab on the server stand-in's "airport" data: Oslo Gardermoen (OSL, the
 /// fallback airport) has every tile; Bergen (BGO) has no webcam and no store pre-order; parking
 /// can't be booked at Stavanger (SVG).
 /// </summary>

@@ -6,7 +6,7 @@ using static IxdaLix.Tests.Ui;
 namespace IxdaLix.Tests;
 
 /// <summary>
-/// Flights and my travels (jobs F1–F9) on the server stand-in's daily schedule: BA763 Oslo–London
+/// Flights and my travels on the server stand-in's daily schedule: BA763 Oslo–London
 /// 10:05 (gate F7, check-in zone 6), BA762 back at 14:20 London time, ...; a leg's id is its flight
 /// and local date (BA763-20250601). The signed-in user follows DY613 Bergen–Oslo tomorrow on the
 /// follow-flight server. The AI suggestions for London: two books, two places to eat.

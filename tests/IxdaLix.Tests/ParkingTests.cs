@@ -6,7 +6,7 @@ using static IxdaLix.Tests.Ui;
 namespace IxdaLix.Tests;
 
 /// <summary>
-/// Parking (jobs P1–P6) on the server stand-in's car parks: at Oslo a 7-day search (the page's
+/// Parking on the server stand-in's car parks: at Oslo a 7-day search (the page's
 /// default period) costs P10 Express kr 2930 (walk 3 min; extras car wash and EV charging), P11
 /// kr 1980 and P3 Economy kr 910 (bus 12 min); SUMMER20 takes 20 % off P11 and P3. The signed-in
 /// user has PK100201 (P10, in 10 days, with an outside wash, kr 2399) and PK100117 (started 40

@@ -7,7 +7,7 @@ using static IxdaLix.Tests.Ui;
 namespace IxdaLix.Tests;
 
 /// <summary>
-/// Signing in and the profile tab (jobs U1–U10) on the server stand-in's "profile", "cards" and
+/// Signing in and the profile tab on the server stand-in's "profile", "cards" and
 /// "consents" data: Kari Nordmann, postcode 0150, home airport OSL, plate EL12345, a saved Visa
 /// card ending 0004 (a paid terminal adds a MasterCard ending 5454), consents in two groups with
 /// the mandatory "Terms of use".

@@ -5,7 +5,7 @@ using static IxdaLix.Tests.Ui;
 namespace IxdaLix.Tests;
 
 /// <summary>
-/// Public transport to and from the airport (jobs T1–T3) on the server stand-in's lines: the
+/// Public transport to and from the airport on the server stand-in's lines: the
 /// airport overview starts at Oslo lufthavn; Flytoget (FT) runs Oslo S – Oslo lufthavn in 19 min
 /// every 10 min and carries a notice.
 /// </summary>
