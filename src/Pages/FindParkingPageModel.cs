@@ -163,7 +163,7 @@ public partial class FindParkingPageModel : BaseContentPageModel
             // 45 minutes adds 0. Only a lead time of zero or less falls back to 6 hours.
             var roundedTime = DateTime.Now
                 .AddHours(leadTimeMinutes > 0 ? leadTimeMinutes / 60 : 6)
-                .RoundUp(TimeSpan.FromMinutes(30));
+                .RoundUpHalfHour();
             FromTime = ToTime = roundedTime.TimeOfDay;
             FromDate = roundedTime.Date;
 

@@ -56,7 +56,7 @@ public partial class TripPlannerSearchPage : BaseContentPage
             // The collapse mirrors the expand: the height is set to 0, then animated from 68 back
             // to 0 while the entry fades out, and IsVisible is cleared after 200 ms so the row is
             // empty before it closes.
-            toRow.Height = 0;
+            toRow.Height = collapsedRowHeight;
             new Animation(v => toRow.Height = v, fullRowHeight, collapsedRowHeight).Commit(this, "RowHeightAnimationDown", 300, 250);
             toPlaceEntry.FadeTo(0, 100).RunForget();
             await Task.Delay(200);
