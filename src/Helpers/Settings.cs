@@ -280,8 +280,7 @@ namespace IxdaLix.Helpers
         {
             public static List<string> Get()
             {
-                var listAsJson = GetObjectOrDefault<List<string>>(PrevAskedBooksKey) ?? new List<string>();
-                return listAsJson;
+                return GetObjectOrDefault<List<string>>(PrevAskedBooksKey) ?? new List<string>();
             }
 
             public static void Add(string value)
@@ -305,8 +304,7 @@ namespace IxdaLix.Helpers
         {
             public static List<string> Get()
             {
-                var listAsJson = GetObjectOrDefault<List<string>>(PrevAskedBooksFullTextKey) ?? new List<string>();
-                return listAsJson;
+                return GetObjectOrDefault<List<string>>(PrevAskedBooksFullTextKey) ?? new List<string>();
             }
 
             public static void Add(string value)
@@ -326,8 +324,7 @@ namespace IxdaLix.Helpers
         {
             public static List<string> Get()
             {
-                var listAsJson = GetObjectOrDefault<List<string>>(PrevAskedMoviesKey) ?? new List<string>();
-                return listAsJson;
+                return GetObjectOrDefault<List<string>>(PrevAskedMoviesKey) ?? new List<string>();
             }
 
             public static void Add(string value)
@@ -347,8 +344,7 @@ namespace IxdaLix.Helpers
         {
             public static List<string> Get()
             {
-                var listAsJson = GetObjectOrDefault<List<string>>(PrevAskedMoviesFullTextKey) ?? new List<string>();
-                return listAsJson;
+                return GetObjectOrDefault<List<string>>(PrevAskedMoviesFullTextKey) ?? new List<string>();
             }
 
             public static void Add(string value)
@@ -368,8 +364,7 @@ namespace IxdaLix.Helpers
         {
             public static List<string> Get()
             {
-                var listAsJson = GetObjectOrDefault<List<string>>(PrevAskedRestaurantsKey) ?? new List<string>();
-                return listAsJson;
+                return GetObjectOrDefault<List<string>>(PrevAskedRestaurantsKey) ?? new List<string>();
             }
 
             public static void Add(string value)
@@ -389,8 +384,7 @@ namespace IxdaLix.Helpers
         {
             public static List<string> Get()
             {
-                var listAsJson = GetObjectOrDefault<List<string>>(PrevAskedRestaurantsFullTextKey) ?? new List<string>();
-                return listAsJson;
+                return GetObjectOrDefault<List<string>>(PrevAskedRestaurantsFullTextKey) ?? new List<string>();
             }
 
             public static void Add(string value)
@@ -410,8 +404,7 @@ namespace IxdaLix.Helpers
         {
             public static List<string> Get()
             {
-                var listAsJson = GetObjectOrDefault<List<string>>(PrevAskedActivitiesKey) ?? new List<string>();
-                return listAsJson;
+                return GetObjectOrDefault<List<string>>(PrevAskedActivitiesKey) ?? new List<string>();
             }
 
             public static void Add(string value)
@@ -431,8 +424,7 @@ namespace IxdaLix.Helpers
         {
             public static List<string> Get()
             {
-                var listAsJson = GetObjectOrDefault<List<string>>(PrevAskedFactsKey) ?? new List<string>();
-                return listAsJson;
+                return GetObjectOrDefault<List<string>>(PrevAskedFactsKey) ?? new List<string>();
             }
 
             public static void Add(string value)
@@ -459,11 +451,10 @@ namespace IxdaLix.Helpers
             {
                 // Holds the build number at which the dialog was last handled; 0 when never set,
                 // so a first install always shows it.
-                var savedShowShould = Preferences.Get(key: ShowShouldDialogKey, 0);
+                var lastHandledBuild = Preferences.Get(key: ShowShouldDialogKey, 0);
                 // Throws if the build string is null or not an integer.
                 var currentBuild = Convert.ToInt32(BuildString);
-                var showShouldDialog = savedShowShould != currentBuild;
-                return showShouldDialog;
+                return lastHandledBuild != currentBuild;
             }
 
             /// <summary>

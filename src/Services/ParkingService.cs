@@ -238,7 +238,7 @@ public class ParkingService : BaseRestService, IParkingService
         try
         {
             // This call waits at most 7, not the 20 used by the other parking calls.
-            return await PostDataAsync<PostedBooking?>($"{baseUrl}/booking/external-booking", postBookingDTO, null, true, false, 7) ?? null;
+            return await PostDataAsync<PostedBooking?>($"{baseUrl}/booking/external-booking", postBookingDTO, null, true, false, 7);
         }
         catch (Exception ex)
         {

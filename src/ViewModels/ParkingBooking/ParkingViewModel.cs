@@ -170,9 +170,7 @@ namespace IxdaLix.ViewModels.ParkingBooking
             // Drops the first character, expected to be the "<" left by the first item, so the
             // split does not give an empty first entry. An empty description throws here.
             result = result.Remove(0, 1);
-            var tt = result.Split('<');
-            var t2 = tt.ToList();
-            return t2.ToList();
+            return result.Split('<').ToList();
         }
     }
 }

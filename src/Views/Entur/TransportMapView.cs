@@ -153,7 +153,7 @@ public class TransportMapView : Grid
 		// boards.
 		return (legList[0]?.Line is not null && legList[0].ModeNotFeet) || (legList.Count == 1 && legList[0].ModeIsFeet)
 				? legList[0].FromPlace
-				: legList[1]?.FromPlace ?? (string)string.Empty;
+				: legList[1]?.FromPlace ?? string.Empty;
 	}
 
 	private string GetTripStartAuthority()
@@ -285,13 +285,13 @@ public class TransportMapView : Grid
 	private Maui.GoogleMaps.Position GetStartLocation()
 	{
 		// First leg with start coordinates; with none, this returns the default Position.
-		return legList.Where(l => l.FromPlaceCoords is not null).Select(l => new Maui.GoogleMaps.Position((double)l.FromPlaceCoords.Latitude, (double)l.FromPlaceCoords.Longitude)).FirstOrDefault();
+		return legList.Where(l => l.FromPlaceCoords is not null).Select(l => new Maui.GoogleMaps.Position(l.FromPlaceCoords.Latitude, l.FromPlaceCoords.Longitude)).FirstOrDefault();
 	}
 
 	private Maui.GoogleMaps.Position GetEndLocation()
 	{
 		// Unlike the start, this assumes the last leg has end coordinates.
-		return new Maui.GoogleMaps.Position((double)legList[legList.Count - 1].ToPlaceCoords.Latitude, (double)legList[legList.Count - 1].ToPlaceCoords.Longitude);
+		return new Maui.GoogleMaps.Position(legList[legList.Count - 1].ToPlaceCoords.Latitude, legList[legList.Count - 1].ToPlaceCoords.Longitude);
 	}
 
 	private void DrawRoute()
@@ -307,8 +307,8 @@ public class TransportMapView : Grid
 		{
 			if (leg.ModeIsFeet)
 			{
-				var startPos = new Maui.GoogleMaps.Position((double)leg.FromPlaceCoords.Latitude, (double)leg.FromPlaceCoords.Longitude);
-				var endPos = new Maui.GoogleMaps.Position((double)leg.ToPlaceCoords.Latitude, (double)leg.ToPlaceCoords.Longitude);
+				var startPos = new Maui.GoogleMaps.Position(leg.FromPlaceCoords.Latitude, leg.FromPlaceCoords.Longitude);
+				var endPos = new Maui.GoogleMaps.Position(leg.ToPlaceCoords.Latitude, leg.ToPlaceCoords.Longitude);
 
 				map.Circles.Add(DrawCircle(startPos));
 				map.Circles.Add(DrawCircle(endPos));
@@ -333,19 +333,19 @@ public class TransportMapView : Grid
 				// through each quay in order.
 				if (leg.IntermediateQuaysIsNull)
 				{
-					polyline.Positions.Add(new Maui.GoogleMaps.Position((double)leg.FromPlaceCoords.Latitude, (double)leg.FromPlaceCoords.Longitude));
-					polyline.Positions.Add(new Maui.GoogleMaps.Position((double)leg.ToPlaceCoords.Latitude, (double)leg.ToPlaceCoords.Longitude));
+					polyline.Positions.Add(new Maui.GoogleMaps.Position(leg.FromPlaceCoords.Latitude, leg.FromPlaceCoords.Longitude));
+					polyline.Positions.Add(new Maui.GoogleMaps.Position(leg.ToPlaceCoords.Latitude, leg.ToPlaceCoords.Longitude));
 
 					map.Polylines.Add(polyline);
 				}
 				else
 				{
-					polyline.Positions.Add(new Maui.GoogleMaps.Position((double)leg.FromPlaceCoords.Latitude, (double)leg.FromPlaceCoords.Longitude));
+					polyline.Positions.Add(new Maui.GoogleMaps.Position(leg.FromPlaceCoords.Latitude, leg.FromPlaceCoords.Longitude));
 					foreach (var l in leg.IntermediateQuays)
 					{
-						polyline.Positions.Add(new Maui.GoogleMaps.Position((double)l.Latitude, (double)l.Longitude));
+						polyline.Positions.Add(new Maui.GoogleMaps.Position(l.Latitude, l.Longitude));
 					}
-					polyline.Positions.Add(new Maui.GoogleMaps.Position((double)leg.ToPlaceCoords.Latitude, (double)leg.ToPlaceCoords.Longitude));
+					polyline.Positions.Add(new Maui.GoogleMaps.Position(leg.ToPlaceCoords.Latitude, leg.ToPlaceCoords.Longitude));
 
 					map.Polylines.Add(polyline);
 				}

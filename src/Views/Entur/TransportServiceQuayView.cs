@@ -103,7 +103,7 @@ public class TransportServiceQuayView : Grid
 			namelbl.FormattedText = formattedText;
 		}
 		else {
-			namelbl.FormattedText = (FormattedString)_leg.FromPlace;
+			namelbl.FormattedText = _leg.FromPlace;
 		}
 
 		return namelbl;
