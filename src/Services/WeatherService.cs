@@ -28,18 +28,18 @@ namespace IxdaLix.Services
             {
                 // Replace(',', '.') keeps the query valid when the culture uses a decimal comma,
                 // e.g. "60,19" becomes "60.19".
-                var location = await GetJsonAsync<Weather>($"https://api.met.no/weatherapi/locationforecast/2.0/compact?lat={airport.Latitude.ToString().Replace(',', '.')}&lon={airport.Longitude.ToString().Replace(',', '.')}&altitude={airport.Altitude}", null, false);
+                var forecast = await GetJsonAsync<Weather>($"https://api.met.no/weatherapi/locationforecast/2.0/compact?lat={airport.Latitude.ToString().Replace(',', '.')}&lon={airport.Longitude.ToString().Replace(',', '.')}&altitude={airport.Altitude}", null, false);
 
-                if (location is null)
+                if (forecast is null)
                     return null;
 
                 try
                 {
                     // First() throws on an empty series; the inner catch then turns that into
                     // null.
-                    var currentForecast = location.Properties.Timeseries.First();
+                    var currentForecast = forecast.Properties.Timeseries.First();
 
-                    var weatherCode = location.Properties.Timeseries.FirstOrDefault(x => x.Data.Next_1_Hours.Summary.Symbol_code != null)?.Data.Next_1_Hours.Summary.Symbol_code;
+                    var weatherCode = forecast.Properties.Timeseries.FirstOrDefault(x => x.Data.Next_1_Hours.Summary.Symbol_code != null)?.Data.Next_1_Hours.Summary.Symbol_code;
 
                     // Math.Round uses banker's rounding by default: 12.6 gives "13°", 12.5 gives
                     // "12°".

@@ -418,10 +418,10 @@ public class TravelStatusView : ObservableObject
         // A whole number of hours is written out with the long unit instead of "h".
         if (time.Minutes == 0)
         {
-            var z = time.Hours.ToString("N0");
+            var hours = time.Hours.ToString("N0");
             return (time.Hours > 1
-                ? z + " " + Strings.Date_Hours
-                : z + " " + Strings.Date_Hour).ToLower();
+                ? hours + " " + Strings.Date_Hours
+                : hours + " " + Strings.Date_Hour).ToLower();
         }
 
         var builder = new StringBuilder();

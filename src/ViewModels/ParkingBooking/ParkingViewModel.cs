@@ -93,13 +93,13 @@ namespace IxdaLix.ViewModels.ParkingBooking
         /// </summary>
         private string GetAutomationText()
         {
-            var xp = string.Empty;
+            var originalPriceText = string.Empty;
             if (ShowOriginalPrice)
             {
-                xp = $", {Strings.FindParkingPage_AutomationOriginalPrice}: {NOOrgininalPrice}";
+                originalPriceText = $", {Strings.FindParkingPage_AutomationOriginalPrice}: {NOOrgininalPrice}";
             }
 
-            return $"{Name}{xp}, {Strings.FindParkingPage_AutomationCurrentPrice}: {NOPrice}." +
+            return $"{Name}{originalPriceText}, {Strings.FindParkingPage_AutomationCurrentPrice}: {NOPrice}." +
                 $" {Environment.NewLine}" +
                 $"{GetTrasnportString()}." +
                 $" {Strings.General_AccessibleTap}";

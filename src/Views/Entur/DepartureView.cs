@@ -10,6 +10,6 @@ public class DepartureView : ContentView
 {
 	public DepartureView()
 	{
-		Content = (View)new TripPlannerSearchPage.jx().LoadDataTemplate();
+		Content = (View)new TripPlannerSearchPage.DepartureRowTemplate().LoadDataTemplate();
 	}
 }

@@ -12,7 +12,7 @@ namespace IxdaLix.Pages {
 	public partial class TripPlannerSearchPage : global::IxdaLix.Pages.Base.BaseContentPage {
 		
 		
-		internal sealed partial class jx
+		internal sealed partial class DepartureRowTemplate
 		{
 			/// <summary>
 			/// Builds one departure row. Each call creates new views and spans, so rows never share
