@@ -179,9 +179,9 @@ public partial class FindParkingPageModel : BaseContentPageModel
                 var depDate = findParkingFromFlight.DepDate;
                 if (findParkingFromFlight.DepDate.HasValue)
                 {
-                    DateTime departured = depDate.GetValueOrDefault();
-                    var windowStart = departured.AddHours(-2).RoundUpHalfHour();
-                    var windowEnd = departured.AddHours(2).RoundUpHalfHour();
+                    DateTime departure = depDate.GetValueOrDefault();
+                    var windowStart = departure.AddHours(-2).RoundUpHalfHour();
+                    var windowEnd = departure.AddHours(2).RoundUpHalfHour();
                     ToDate = windowEnd.Date;
                     FromDate = windowStart.Date;
                     MinimumFromDateTime = windowStart.Date;

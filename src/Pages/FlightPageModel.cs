@@ -553,12 +553,12 @@ public partial class FlightPageModel : TripsBasePageModel
         }
         else if (Travel.Facilities.OrEmptyIfNull().Any() && SetUpFacilitiesForFlightList() is List<FlightOffer> offers)
         {
-            var addedTile = FlightTileList.FirstOrDefault(tile => tile.FlightTileType == FlightTileType.TipsOffersTile);
-            if (addedTile is not null)
+            var tipsTile = FlightTileList.FirstOrDefault(tile => tile.FlightTileType == FlightTileType.TipsOffersTile);
+            if (tipsTile is not null)
             {
                 // Favourites are placed directly after the tips tile when that tile exists, and
                 // otherwise at the end.
-                FlightTileList.Insert(FlightTileList.IndexOf(addedTile) + 1, new AddedFavouriteTileModel
+                FlightTileList.Insert(FlightTileList.IndexOf(tipsTile) + 1, new AddedFavouriteTileModel
                 {
                     FlightTileType = FlightTileType.AddedFavsTile,
                     Icon = "heart.png",
@@ -702,10 +702,10 @@ public partial class FlightPageModel : TripsBasePageModel
         }
         else if (Travel.Facilities.OrEmptyIfNull().Any() && SetUpFacilitiesForFlightList() is List<FlightOffer> offers)
         {
-            var addedTile = FlightTileList.FirstOrDefault(tile => tile.FlightTileType == FlightTileType.TipsOffersTile);
-            if (addedTile is not null)
+            var tipsTile = FlightTileList.FirstOrDefault(tile => tile.FlightTileType == FlightTileType.TipsOffersTile);
+            if (tipsTile is not null)
             {
-                FlightTileList.Insert(FlightTileList.IndexOf(addedTile) + 1, new AddedFavouriteTileModel
+                FlightTileList.Insert(FlightTileList.IndexOf(tipsTile) + 1, new AddedFavouriteTileModel
                 {
                     FlightTileType = FlightTileType.AddedFavsTile,
                     Icon = "heart.png",

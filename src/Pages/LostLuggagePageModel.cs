@@ -51,7 +51,7 @@ namespace IxdaLix.Pages
             // Matched by name rather than by instance. If no handler lists the airline, handler is
             // null and is passed on as null.
             var handler = handlers.FirstOrDefault(h => h.Airlines.Any(a => a.Name == airline.Name));
-            var p = new NavigationParameters {
+            var navigationParameters = new NavigationParameters {
                 {
                     NavParamKey.LostLuggageBaggageHandler, new HandlerPageModel.HandlerNavParameters()
                     {
@@ -64,7 +64,7 @@ namespace IxdaLix.Pages
 
             TrackLostLuggageEvent(AppCenterEventCategory.LostLuggageSelectedAirline, airline.Name);
 
-            await _navigationService.NavigateAsync(PageName.HandlerPage, p);
+            await _navigationService.NavigateAsync(PageName.HandlerPage, navigationParameters);
         }
 
         internal class LostLuggageNavParameters

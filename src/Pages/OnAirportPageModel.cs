@@ -419,10 +419,10 @@ namespace IxdaLix.Pages
             else if (NewBrickViewModels.Count >= BrickViewModels.Count && NewBrickViewModels.Where(brick => BrickViewModels.FirstOrDefault(brickVM => brickVM.Type == brick.Type) is null)?.Any() == false)
                 foreach (var bvm in BrickViewModels)
                 {
-                    var def = NewBrickViewModels.FirstOrDefault(b => b.Type == bvm.Type);
-                    if (def is not null)
+                    var newBrick = NewBrickViewModels.FirstOrDefault(b => b.Type == bvm.Type);
+                    if (newBrick is not null)
                     {
-                        bvm.Update(def);
+                        bvm.Update(newBrick);
                     }
                 }
             else
@@ -524,17 +524,17 @@ namespace IxdaLix.Pages
                 case BrickType.Information:
                     // Information and hotels are wrapped into view models here. The tile is only
                     // shown when the list has items.
-                    List<TipsAndOfferViewModel> handlerTips = information.Select(inf => new TipsAndOfferViewModel(inf)).ToList();
+                    List<TipsAndOfferViewModel> informationTips = information.Select(inf => new TipsAndOfferViewModel(inf)).ToList();
 
-                    NavigationParameters pageParamInformation1 = new()
+                    NavigationParameters pageParamTravelInformation = new()
                     {
                         { NavParamKey.TipsOfferPageDTO, new TipsAndOfferViewModelDTO
                         {
-                            Tips = handlerTips,
+                            Tips = informationTips,
                             TagType = TagType.TRAVEL_INFO
                         }}
                     };
-                    await NavigateToAsync(PageName.TipsOfferPage, pageParamInformation1);
+                    await NavigateToAsync(PageName.TipsOfferPage, pageParamTravelInformation);
                     break;
 
                 case BrickType.LostLuggage:

@@ -215,8 +215,8 @@ public partial class PhonePageModel : BaseContentPageModel
             {
                 // A failed profile fetch logs the user out and shows the login error, yet
                 // navigation back still follows.
-                var dic = new Dictionary<string, string> { { "Message", $"Something wrong happened while getting profile {e.Message}" } };
-                this.AppCenterCrashReport("Navigating", e, dic);
+                var properties = new Dictionary<string, string> { { "Message", $"Something wrong happened while getting profile {e.Message}" } };
+                this.AppCenterCrashReport("Navigating", e, properties);
                 await _profileCore.LogOut();
                 await _pageDialogService.DisplayAlertAsync(Resources.Strings.Strings.Error_Oops, Resources.Strings.Strings.LoginPage_Error_LogInn, Resources.Strings.Strings.Dialogs_OK);
             }

@@ -538,11 +538,11 @@ namespace IxdaLix.Pages
                 return offerLines;
             }
 
-            foreach (var line in extrasParam)
+            foreach (var extra in extrasParam)
             {
-                foreach (var item in line.OfferLines)
+                foreach (var offerLine in extra.OfferLines)
                 {
-                    offerLines.Add(new OfferlineViewmodel(item, line.Logo, line.Id));
+                    offerLines.Add(new OfferlineViewmodel(offerLine, extra.Logo, extra.Id));
                 }
             }
             return offerLines;

@@ -41,13 +41,13 @@ namespace IxdaLix.Popups
             return base.OnDismissedByTappingOutsideOfPopup(token);
         }
 
-        void OnClose(IDialogParameters dialogPaaParameters)
+        void OnClose(IDialogParameters dialogParameters)
 		{
             // Unloaded subscribers run before the model is told and before the popup closes.
             Unloaded?.Invoke(this, EventArgs.Empty);
             ((BasePopupModel)BindingContext).RequestClose -= OnClose;
             ((BasePopupModel)BindingContext).OnDialogClosed();
-            Close(dialogPaaParameters);
+            Close(dialogParameters);
         }       
         
         protected override void OnPropertyChanged(string propertyName = null)

@@ -147,7 +147,7 @@ namespace IxdaLix.Pages.Views
                     row++;
                 }
 
-                var argument = new TapGestureRecognizer
+                var tapGesture = new TapGestureRecognizer
                 {
                     NumberOfTapsRequired = 1,
                     Command = BrickCommand,

@@ -387,7 +387,7 @@ public class TransportMapView : Grid
 			return;
 		}
 
-		double fractionOutside = fraction;
+		double fractionStep = fraction;
 
 		int numberOfCircleBetweenProjectionPoints = (int)Math.Floor(1 / fraction);
 		for (int i = 0; i < numberOfCircleBetweenProjectionPoints; i++)
@@ -404,7 +404,7 @@ public class TransportMapView : Grid
 
 			map.Circles.Add(DrawCircle(pos));
 
-			fraction += fractionOutside;
+			fraction += fractionStep;
 		}
 	}
 
