@@ -415,17 +415,17 @@ namespace IxdaLix.AppAnalytics
 
                 // Substring(0, 3) needs the direction name to have at least three characters. For
                 // example, SVG to OSL as Arrival gives "osl_svg_arr".
-                var flightSortCut = $"{travel.Flight.Arrival?.AirportIata}_{travel.Flight.Departure?.AirportIata}_{direction.Substring(0, 3)}".ToLower();
+                var flightShortCut = $"{travel.Flight.Arrival?.AirportIata}_{travel.Flight.Departure?.AirportIata}_{direction.Substring(0, 3)}".ToLower();
 
                 data[AppCenterEventCategory.FlightNumberEventProp] = flightId;
                 data[AppCenterEventCategory.NumbersOfFlightsEventProp] = numbersOfFlights.ToString();
                 data[AppCenterEventCategory.DirectionEventProp] = direction;
                 data[AppCenterEventCategory.HourSlotEventProp] = WithinOurSlot(travelTimeDatetime);
                 data[AppCenterEventCategory.TimeBeforeTravelEventProp] = TimeBeforeTravel(travelTimeDatetime);
-                data[AppCenterEventCategory.FlightShortEventProp] = flightSortCut;
+                data[AppCenterEventCategory.FlightShortEventProp] = flightShortCut;
                 // The time of day formatted as "hhmm" has no separator, for example 07:45 becomes
                 // "0745". It is empty when travelTime is null.
-                data[AppCenterEventCategory.FlightLongEventProp] = $"{flightSortCut}_{flightId}_{travelTimeDatetime?.TimeOfDay.ToString(
+                data[AppCenterEventCategory.FlightLongEventProp] = $"{flightShortCut}_{flightId}_{travelTimeDatetime?.TimeOfDay.ToString(
                     "hhmm",
                                                                                                                                         CultureInfo.InvariantCulture)}"
                                                                                                                                         .ToLower();

@@ -21,7 +21,7 @@ namespace IxdaLix.Pages
 
     public partial class FacilityDetailsPageModel : BaseContentPageModel
     {
-        private bool addedOrNot;
+        private bool isAddedToTravel;
 
         private bool fromSavedFaclities;
 
@@ -109,11 +109,11 @@ namespace IxdaLix.Pages
                 // Opened from the saved list, the facility counts as already added. Otherwise it
                 // counts as added only if the list holds an entry whose Name equals Title; a null
                 // list gives false.
-                addedOrNot = !facilityDetailsDTO.FromSavedFaclities ? facilitiesForFlight?.FirstOrDefault(f => f.Name.Equals(Title)) != null : true;
+                isAddedToTravel = !facilityDetailsDTO.FromSavedFaclities ? facilitiesForFlight?.FirstOrDefault(f => f.Name.Equals(Title)) != null : true;
                 // The add/remove button shows when there is a list to change, or when the facility
                 // already counts as added.
-                ShowAddRmvFacilityFlight = (facilitiesForFlight != null || addedOrNot);
-                AddRmvBtnText = addedOrNot ? Strings.OffersPage_RmvFromTravel : Strings.OffersPage_AddToTravel;
+                ShowAddRmvFacilityFlight = (facilitiesForFlight != null || isAddedToTravel);
+                AddRmvBtnText = isAddedToTravel ? Strings.OffersPage_RmvFromTravel : Strings.OffersPage_AddToTravel;
             }
         }
 
@@ -125,7 +125,7 @@ namespace IxdaLix.Pages
         [RelayCommand]
         private async Task AddRmvFacilityToFlight()
         {
-            if (!addedOrNot)
+            if (!isAddedToTravel)
             {
                 // This changes the same list instance that came in through the navigation
                 // parameters, so the caller's list changes too.
@@ -148,7 +148,7 @@ namespace IxdaLix.Pages
                 }
 
                 // The flag flips only after the dialog and any navigation have completed.
-                addedOrNot = true;
+                isAddedToTravel = true;
 
             }
             else
@@ -172,7 +172,7 @@ namespace IxdaLix.Pages
                     AddRmvBtnText = Strings.OffersPage_AddToTravel;
 
                 }
-                addedOrNot = false;
+                isAddedToTravel = false;
             }
         }
 

@@ -24,7 +24,7 @@ namespace IxdaLix.Pages
 
         private PublicTransportTripViewModel trip;
         private List<PublicTransportTripViewModel> transportsForFlight;
-        private bool addedOrNot;
+        private bool isAddedToTravel;
 
         [ObservableProperty]
         private List<EnTurTripBasicLegInfo> _legs;
@@ -59,9 +59,9 @@ namespace IxdaLix.Pages
             Legs = trip.EnTurRouteBasicLegInfo;
             // Opened from the flight's saved trips it is saved; otherwise it is when the flight's
             // list holds the same trip (same query and start).
-            addedOrNot = dto.FromSavedTransport || transportsForFlight?.Any(IsThisTrip) == true;
+            isAddedToTravel = dto.FromSavedTransport || transportsForFlight?.Any(IsThisTrip) == true;
             ShowSaveButton = transportsForFlight is not null;
-            SaveButtonText = addedOrNot ? Strings.TripPlanner_RemoveTravel : Strings.TripPlanner_SaveTravel;
+            SaveButtonText = isAddedToTravel ? Strings.TripPlanner_RemoveTravel : Strings.TripPlanner_SaveTravel;
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace IxdaLix.Pages
         [RelayCommand]
         private async Task SaveOrRemoveTravel()
         {
-            if (!addedOrNot)
+            if (!isAddedToTravel)
             {
                 transportsForFlight.Add(trip);
                 AppCenterAnalytics.TrackEventTripPlanner("SavedTrip", trip.ToFromPlaces);
@@ -84,7 +84,7 @@ namespace IxdaLix.Pages
                 await _pageDialogService.DisplayAlertAsync(Strings.TripPlanner_TripRemovedDialogTitle, Strings.TripPlanner_TripRemovedDialogDesc, Strings.TripPlanner_TripAddedDialogBtn);
             }
 
-            addedOrNot = !addedOrNot;
+            isAddedToTravel = !isAddedToTravel;
             await GoBack(new NavigationParameters
             {
                 { NavParamKey.TransportAddedToFlight, transportsForFlight }
