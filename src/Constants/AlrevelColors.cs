@@ -85,8 +85,7 @@ public class AlrevelColors
 			// Light is used whenever there is no Application, for example before startup or in
 			// tests, and also when the theme is unspecified. Only an explicit dark theme switches
 			// colour.
-			var returnColor = Microsoft.Maui.Controls.Application.Current == null || Application.Current.RequestedTheme != AppTheme.Dark ? AlrevelFiolett : alrevel_turqouis;
-			return returnColor;
+			return Microsoft.Maui.Controls.Application.Current == null || Application.Current.RequestedTheme != AppTheme.Dark ? AlrevelFiolett : alrevel_turqouis;
 		}
 	}
 
@@ -102,8 +101,7 @@ public class AlrevelColors
 		{
 			// Same fallback as DatePickerTint: a missing Application or a non-dark theme gives the
 			// light-mode colour.
-			var returnColor = Microsoft.Maui.Controls.Application.Current == null || Application.Current.RequestedTheme != AppTheme.Dark ? AlrevelFiolett : alrevel_white;
-			return returnColor;
+			return Microsoft.Maui.Controls.Application.Current == null || Application.Current.RequestedTheme != AppTheme.Dark ? AlrevelFiolett : alrevel_white;
 		}
 	}
 	

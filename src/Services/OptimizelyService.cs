@@ -42,8 +42,7 @@ public class OptimizelyService : IOptimizelyService
     {
         // Only the variation key is checked, not whether the decision is enabled; the match
         // ignores case. Without a datafile the decision has no variation key: off.
-        var welnovelFeatureOn = _user.Decide(FeatureConstants.WelnovelFeature).VariationKey?.Equals("On", StringComparison.InvariantCultureIgnoreCase) == true;
-        return welnovelFeatureOn;
+        return _user.Decide(FeatureConstants.WelnovelFeature).VariationKey?.Equals("On", StringComparison.InvariantCultureIgnoreCase) == true;
     }
 
     /// <summary>

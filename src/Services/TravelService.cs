@@ -392,13 +392,11 @@ namespace IxdaLix.Services
         {
             // Only non-deleted flights that landed at most ARCHIVE_HOURS ago are listed. Flights
             // without an arrival date are excluded.
-            var res = GetLocalFlights()
-                .Select(ft => new { ft, lt = ft?.Travel?.Flight?.Arrival?.FlightArrivalDate })
+            return GetLocalFlights()
+                .Select(ft => new { ft, arrivalDate = ft?.Travel?.Flight?.Arrival?.FlightArrivalDate })
                 .Where(a => !a.ft.Deleted &&
-                            WithinArchieveLimit(a.lt))
+                            WithinArchieveLimit(a.arrivalDate))
                 .Select(a => a.ft.Travel).ToList();
-
-            return res;
         }
 
         private List<FollowedFlightTravel> GetLocalFlights()

@@ -57,8 +57,7 @@ namespace IxdaLix.ViewModels.Profile
             // Needs more than 13 characters so that the text from index 12 on is not empty.
             if (!Issuer.IsPresent() || !MaskedPan.IsPresent() || MaskedPan.Length <= 13)
                 return string.Empty;
-            var cardInfo = Issuer + " " + MaskedPan.Substring(12);
-            return cardInfo;
+            return Issuer + " " + MaskedPan.Substring(12);
         }
     }
 }
