@@ -198,11 +198,17 @@ public class CircleLayout : Microsoft.Maui.Controls.Compatibility.Layout<View>
         set { SetValue(PressedCommandProperty, value); }
     }
 
+    public static readonly BindableProperty IsPressedProperty =
+        BindableProperty.Create(nameof(IsPressed), typeof(bool), typeof(CircleLayout), false);
+
     /// <summary>
-    /// Plain CLR property that raises no change notification on its own. The command below fires
-    /// only when something raises OnPropertyChanged with the name "IsPressed".
+    /// Setting it raises OnPropertyChanged with the name "IsPressed", which runs the pressed command.
     /// </summary>
-    public bool IsPressed { get; set; }
+    public bool IsPressed
+    {
+        get { return (bool)GetValue(IsPressedProperty); }
+        set { SetValue(IsPressedProperty, value); }
+    }
 
     /// <summary>
     /// Each child is measured against the full bounds, including margins, and then placed at the

@@ -136,8 +136,8 @@ public partial class LoginPageModel(
         }
         else
         {
-            await _deviceService.OpenUrlAsync(url);
             arg!.Cancel = true;
+            await _deviceService.OpenUrlAsync(url);
             IsLockingScreen = false;
         }
     }

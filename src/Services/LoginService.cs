@@ -99,6 +99,8 @@ public class LoginService : ILoginService
                     RedirectUri = RedirectUri,
                     CodeVerifier = LoginConstants.GenerateCodeVerifier()
                 }, CancellationToken.None);
+                // A verifier is used for one exchange; the next sign-in makes a new one.
+                Settings.CodeVerifier = string.Empty;
 
                 if (response != null)
                 {

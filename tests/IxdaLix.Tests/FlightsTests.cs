@@ -75,7 +75,10 @@ public class FlightsTests
     public void FlightPageShowsTheStatusCardAndItsTilesOpenTheirPages()
     {
         using var app = AppStart.Start();
+        // A queue time without a less-than or greater-than sign is shown as it is.
+        app.Server.State.Change(_ => app.Server.State.Section("airport")["queueTimes"][0]["timeText"] = "7 min");
         var flight = OpenFlight(app, LegId("BA763", 1));
+        Assert.Contains("7 min", flight);
         Assert.Contains("Time until departure", flight);
         Assert.Contains("Gate F7", flight);
         Assert.Contains("Zone 6", flight);

@@ -96,7 +96,7 @@ public class ParkingTests
 
         Tap(app, "Departure from car park", 1);
         var picker = app.Screen.Find("<date>=");
-        app.Screen.Execute($"pick {picker} {DateTime.Today.AddDays(-1):yyyy-MM-dd} 10:00");
+        app.Screen.Execute($"pick {picker} {DateTime.Today.AddDays(-1):yyyy-MM-dd} 00:00");
         Tap(app, "[Done]");
 
         var screen = Tap(app, "[Find parking]");

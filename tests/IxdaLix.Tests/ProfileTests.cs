@@ -76,6 +76,14 @@ public class ProfileTests
         Assert.Contains("page: LoginPage", screen);
         Assert.Contains("<busy>", screen);
         Assert.Contains("[Log in]", Tap(app, "[✕]"));
+
+        // Each sign-in that was completed is followed by one with a new PKCE code challenge.
+        LogIn(app);
+        Tap(app, "[Log out]");
+        Post(app, "/_test/signin/forge-state", new { state = "forged" });
+        LogIn(app);
+        var challenges = Data(app, "signin", s => s["codes"].AsArray().Select(c => (string)c["codeChallenge"]).ToList());
+        Assert.Equal(2, challenges.Distinct().Count());
     }
 
     [Fact]

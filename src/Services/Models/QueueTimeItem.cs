@@ -22,8 +22,9 @@ namespace IxdaLix.Services.Models
             get { return _queueTime; } 
             set
             { 
-                // Values with neither sign leave the queue time null, and a value with both keeps
-                // the greater-than result.
+                // Values with neither sign are shown as they are, and a value with both keeps the
+                // greater-than result.
+                _queueTime = $"{value} {Strings.Date_Min}";
                 if (value.Contains("&lt;"))
                 {
                 _queueTime = $"{value.Replace("&lt;", Strings.Security_LessThan)} {Strings.Date_Min}"; 

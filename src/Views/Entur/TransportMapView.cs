@@ -153,7 +153,7 @@ public class TransportMapView : Grid
 		// boards.
 		return (legList[0]?.Line is not null && legList[0].ModeNotFeet) || (legList.Count == 1 && legList[0].ModeIsFeet)
 				? legList[0].FromPlace
-				: legList[1]?.FromPlace ?? string.Empty;
+				: legList.ElementAtOrDefault(1)?.FromPlace ?? string.Empty;
 	}
 
 	private string GetTripStartAuthority()
@@ -170,7 +170,7 @@ public class TransportMapView : Grid
 
 		return (legList[0]?.Line is not null && legList[0].ModeNotFeet)
 			? legList[0].Line.Authority?.Name ?? string.Empty
-			: legList[1]?.Line?.Authority?.Name ?? string.Empty;
+			: legList.ElementAtOrDefault(1)?.Line?.Authority?.Name ?? string.Empty;
 	}
 
 	private string GetTripEndPlace()
@@ -189,7 +189,7 @@ public class TransportMapView : Grid
 		// walk is left out.
 		return legList[^1].Line is not null
 			? legList[^1]?.ToPlaceName ?? string.Empty
-			: legList[^2]?.ToPlaceName ?? string.Empty;
+			: legList.ElementAtOrDefault(legList.Count - 2)?.ToPlaceName ?? string.Empty;
 	}
 
 	private string GetTripEndAuthority()
@@ -205,7 +205,7 @@ public class TransportMapView : Grid
 
 				// Null Line or Authority in these legs surfaces as NullReferenceException, is
 				// reported to App Center and yields an empty label.
-				return legList[legList.Count - 1].Line == null ? legList[legList.Count - 2].Line.Authority.Name : legList[legList.Count - 1].Line.Authority.Name;
+				return legList[legList.Count - 1].Line == null ? legList.ElementAtOrDefault(legList.Count - 2)?.Line.Authority.Name : legList[legList.Count - 1].Line.Authority.Name;
 			}
 		}
 		catch (NullReferenceException ex)
